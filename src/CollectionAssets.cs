@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Solitaire
+{
+    public class CollectionAssets : ScriptableObject
+    {
+        public Sprite SpriteCoverSpaceLocked;
+        public Sprite SpriteTapeSpace;
+    }
+}

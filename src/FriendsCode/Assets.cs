@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Solitaire.FriendsCode
+{
+	public class Assets : ScriptableObject
+	{
+		public Sprite[] SpriteNumAToK;
+	}
+}

@@ -1,0 +1,56 @@
+using System;
+using UnityEngine;
+
+namespace Solitaire.FriendsCode
+{
+	public class Main : MonoBehaviour
+	{
+		public UIWidget[] CloseButtons;
+
+		public UIWidget RequestButton;
+
+		public Input Input;
+
+		public static Action CloseAction;
+
+		private void Awake()
+		{
+			this.CloseButtons.Do(delegate(UIWidget x)
+			{
+				x.SetOnClick(new Action(this.Close));
+			});
+			this.RequestButton.SetOnClick(new Action(this.OnClickRequest));
+			this.Input.OnEnterCode += new Action<Code>(this.OnEnterCode);
+		}
+
+		private void OnEnable()
+		{
+			BackKeyBinder.Push(this, new Action(this.Close));
+		}
+
+		private void OnDisable()
+		{
+			BackKeyBinder.Erase(this);
+		}
+
+		private void Close()
+		{
+			if (Main.CloseAction == null)
+			{
+				SceneLoader.LoadDeckDetail(DeckId.Space);
+				return;
+			}
+			Main.CloseAction.CheckAndCall();
+		}
+
+		private void OnClickRequest()
+		{
+			Share.RequestOthersCode();
+		}
+
+		private void OnEnterCode(Code code)
+		{
+			Helper.RequestAcceptWithUI(code);
+		}
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Solitaire
+{
+    public class HUDStatContainer : MonoBehaviour
+    {
+        public UILabel Label;
+        public UILabel Value;
+    }
+}

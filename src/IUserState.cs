@@ -1,0 +1,13 @@
+using UnityEngine;
+using Newtonsoft.Json.Linq;
+
+namespace Solitaire
+{
+    public interface IUserState
+    {
+        string SerialKey { get; }
+        JObject Serialize();
+        void Load(JObject data);
+        void LoadDefault();
+    }
+}

@@ -1,0 +1,38 @@
+using UnityEngine;
+
+namespace Solitaire
+{
+    public struct RealTimer
+    {
+        float _timeLeft;
+
+        public RealTimer(float timeLeft)
+        {
+            _timeLeft = timeLeft;
+        }
+
+        public void Reset(float timeLeft)
+        {
+            _timeLeft = timeLeft;
+        }
+
+        public void Stop()
+        {
+            _timeLeft = -1;
+        }
+
+        //タイマーが起動し、TimeLeftが0になる最初のフレームのみ
+        //trueを返す特殊仕様...
+        public bool Update()
+        {
+            if (_timeLeft <= 0)
+            {
+                return false;
+            }
+
+            var dt = Time.unscaledDeltaTime;
+            _timeLeft -= Mathf.Clamp01(dt);
+            return _timeLeft <= 0;
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using DG.Tweening;
+
+namespace Solitaire
+{
+    public class Runner : Singleton<Runner>
+    {
+
+        public event Action DelayedCall;
+
+        void Update()
+        {
+            DelayedCall.CheckAndCall();
+            DelayedCall = null;
+        }
+
+
+        public void Delay(float delay, TweenCallback action)
+        {
+            DOTweenHelper.DOCallbackSlow(gameObject, delay, action);
+        }
+    }
+}

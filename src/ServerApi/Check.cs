@@ -1,0 +1,69 @@
+using System;
+
+namespace Solitaire.ServerApi
+{
+	public static class Check
+	{
+		private const string _apiLatestVersion = "client_version?os=android";
+
+
+		private static PrefCacheLong _latestVersionCheckTime = new PrefCacheLong("ServerApi_LatestVersionCheckTime", 0);
+		private static PrefCacheString _checkedLatestVersion = new PrefCacheString("ServerApi_LatestVersion", string.Empty);
+		public static string CheckedLatestVersion { get { return _checkedLatestVersion; } }
+
+		private static bool IsSecondGreaterThan(string first, string second)
+		{
+			var result = string.Compare (first, second, StringComparison.Ordinal);
+			return result < 0;
+		}
+
+		public static bool HasUpdate
+		{
+			get
+			{
+				if (string.IsNullOrEmpty (_checkedLatestVersion))
+				{
+					return false;
+				}
+				return IsSecondGreaterThan (Version.Client, _checkedLatestVersion);
+			}
+		}
+
+		private static bool IsEnoughTimePassedToCheckLatestVersion()
+		{
+			// first time
+			if (_latestVersionCheckTime == 0 )
+			{
+				return true;
+			}
+
+			var now = TimeHelper.UtcEpoch ();
+			var migrateTime = _latestVersionCheckTime + 3600; // 1시간 단위로 체크
+
+			return now > migrateTime;
+		}
+
+		public static void FetchLatestVersionIfNeeded()
+		{
+			if ( HasUpdate )
+			{
+				return;
+			}
+
+			if ( ! IsEnoughTimePassedToCheckLatestVersion () )
+			{
+				return;
+			}
+
+			var api = _apiLatestVersion;
+			Helper.Request (api, null, (result, www) =>
+			{
+				if (Net.IsSuccess (result))
+				{
+					_latestVersionCheckTime.Set (TimeHelper.UtcEpoch());
+					_checkedLatestVersion.Set (www.text);
+				}
+			});
+		}
+	}
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+namespace Solitaire
+{
+    public static class TimeScale
+    {
+        public static void Setup()
+        {
+        }
+
+        public static float Value
+        {
+            set { Time.timeScale = value; }
+        }
+    }
+}

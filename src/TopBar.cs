@@ -1,0 +1,21 @@
+using UnityEngine;
+
+namespace Solitaire
+{
+    public class TopBar : MonoBehaviour
+    {
+        public UILabel Title;
+        public UIWidget CloseButton;
+
+        public System.Action ClickCloseCallack;
+
+        void Start()
+        {
+            NGUIHelper.SetOnClick(CloseButton, OnClickClose);
+        }
+        public void OnClickClose()
+        {
+            ClickCloseCallack.CheckAndCall();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+
+namespace Solitaire
+{
+	public class UIDontPlaySound : MonoBehaviour
+	{
+		void Start()
+		{
+			UIEventListener.Get( gameObject ).shouldPlaySound = false;
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace Solitaire {
+    public enum UserOrient {
+        Auto,
+        Landscape,
+        Portrait
+    }
+}
