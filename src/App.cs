@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 
 using Solitaire.ServerApi;
-using Solitaire.ServerApi.DeckGasha;
 
 
 namespace Solitaire

@@ -1,10 +1,8 @@
 using System;
 using DG.Tweening;
-using SelteriaLibrary;
-using Logic;
 using Newtonsoft.Json.Linq;
 using Solitaire.ServerApi;
-using Solitaire.ServerApi.Member;
+using static Solitaire.ServerApi.Member;
 using UnityEngine;
 
 namespace Solitaire

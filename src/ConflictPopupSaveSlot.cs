@@ -1,8 +1,6 @@
 using System;
-using SelteriaLibrary;
 using Newtonsoft.Json.Linq;
-using PokerMessage;
-using Solitaire.ServerApi.Member;
+using static Solitaire.ServerApi.Member;
 using UnityEngine;
 
 namespace Solitaire

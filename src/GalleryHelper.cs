@@ -1,4 +1,3 @@
-using ServerDB;
 using UnityEngine;
 using System;
 

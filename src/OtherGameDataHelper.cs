@@ -1,5 +1,4 @@
-using GameData;
-using Net;
+using static Solitaire.Net;
 using Newtonsoft.Json.Linq;
 using Solitaire.ServerApi;
 

@@ -1,5 +1,4 @@
-using DeckGasha;
-using ServerDB;
+using static Solitaire.DeckGasha;
 using Solitaire.ServerApi;
 using AcceptResponseCode = Solitaire.ServerApi.FriendsCode.AcceptResponseCode;
 using System;

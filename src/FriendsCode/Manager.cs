@@ -1,12 +1,9 @@
-using App.State;
-using ServerDB;
 using AcceptResponseCode = Solitaire.ServerApi.FriendsCode.AcceptResponseCode;
 using GenerateResponse = Solitaire.ServerApi.FriendsCode.GenerateResponse;
 using System;
-using GameAPI;
 using Solitaire.ServerApi;
 using Newtonsoft.Json.Linq;
-using DeckGasha;
+using static Solitaire.DeckGasha;
 
 namespace Solitaire.FriendsCode
 {

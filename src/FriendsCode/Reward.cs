@@ -1,5 +1,4 @@
-using DeckGasha;
-using ServerDB;
+using static Solitaire.DeckGasha;
 using UnityEngine.Assertions;
 
 namespace Solitaire.FriendsCode

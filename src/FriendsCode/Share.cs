@@ -1,5 +1,4 @@
-using ServerDB;
-using DeckGasha;
+using static Solitaire.DeckGasha;
 using System.IO;
 using UnityEngine;
 
