@@ -1,0 +1,31 @@
+// Stand-in for Unity's inspector and component attributes (markers only; SerializeField also steers JsonUtility and Instantiate).
+using System;
+
+namespace UnityEngine
+{
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class SerializeField : Attribute
+	{
+	}
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class HideInInspector : Attribute
+	{
+	}
+
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class RequireComponent : Attribute
+	{
+		public readonly Type m_Type0;
+
+		public RequireComponent(Type requiredComponent) => m_Type0 = requiredComponent;
+	}
+
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class AddComponentMenu : Attribute
+	{
+		public string componentMenu { get; }
+
+		public AddComponentMenu(string menuName) => componentMenu = menuName;
+	}
+}

@@ -1,0 +1,68 @@
+// Stand-in for Unity's enums SystemLanguage, ScreenOrientation and FontStyle (Unity's members and values).
+namespace UnityEngine
+{
+	public enum SystemLanguage
+	{
+		Afrikaans,
+		Arabic,
+		Basque,
+		Belarusian,
+		Bulgarian,
+		Catalan,
+		Chinese,
+		Czech,
+		Danish,
+		Dutch,
+		English,
+		Estonian,
+		Faroese,
+		Finnish,
+		French,
+		German,
+		Greek,
+		Hebrew,
+		Hungarian,
+		Icelandic,
+		Indonesian,
+		Italian,
+		Japanese,
+		Korean,
+		Latvian,
+		Lithuanian,
+		Norwegian,
+		Polish,
+		Portuguese,
+		Romanian,
+		Russian,
+		SerboCroatian,
+		Slovak,
+		Slovenian,
+		Spanish,
+		Swedish,
+		Thai,
+		Turkish,
+		Ukrainian,
+		Vietnamese,
+		ChineseSimplified,
+		ChineseTraditional,
+		Unknown,
+	}
+
+	public enum ScreenOrientation
+	{
+		Unknown,
+		Portrait,
+		PortraitUpsideDown,
+		LandscapeLeft,
+		LandscapeRight,
+		AutoRotation,
+	}
+
+	public enum FontStyle
+	{
+		Normal,
+		Bold,
+		Italic,
+		BoldAndItalic,
+	}
+}
