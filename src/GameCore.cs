@@ -225,6 +225,7 @@ namespace Solitaire
     void UndoRecycle()
     {
       ScoreCalculator.Undo(ScoreCommand.Recycle);
+      Stat.RecycleCount--;
 
       while (Stock.Count > 0)
       {

@@ -4,7 +4,7 @@ namespace Solitaire
     {
         public static int Hash(this string thiz)
         {
-            int hash = thiz.GetHashCode();
+            int hash = (int)Djb2.Hash(thiz);
             return hash;
         }
     }

@@ -1,0 +1,6 @@
+namespace Solitaire
+{
+  public class DrawCommand : Command
+  {
+  }
+}

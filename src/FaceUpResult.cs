@@ -1,0 +1,12 @@
+namespace Solitaire
+{
+  public class FaceUpResult : CommandResult
+  {
+    public readonly CardKey CardKey;
+
+    public FaceUpResult(CardKey cardKey)
+    {
+      CardKey = cardKey;
+    }
+  }
+}

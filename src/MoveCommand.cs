@@ -1,0 +1,18 @@
+namespace Solitaire
+{
+  public class MoveCommand : Command
+  {
+    public readonly CardMove Move;
+
+    public MoveCommand(CardMove move)
+    {
+      Move = move;
+    }
+
+    /// <summary>
+    /// K以外のカードを動かしてtableauのpileを空にする移動かどうか
+    /// </summary>
+    public bool IsEmptyingTableauMoveExceptK() =>
+      Move.From.IsTableau() && Move.From.PileIdx.IsOnBase() && !Move.Key.Rank.IsK();
+  }
+}

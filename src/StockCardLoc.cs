@@ -1,0 +1,9 @@
+namespace Solitaire
+{
+  public class StockCardLoc : CardLoc
+  {
+    public StockCardLoc(PileIdx pileIdx) : base(pileIdx)
+    {
+    }
+  }
+}

@@ -1,0 +1,7 @@
+namespace Solitaire
+{
+  public enum TableauIdx : int
+  {
+    Invalid = -1,
+  }
+}

@@ -1,0 +1,9 @@
+namespace Solitaire
+{
+  public class WasteCardLoc : CardLoc
+  {
+    public WasteCardLoc(PileIdx pileIdx) : base(pileIdx)
+    {
+    }
+  }
+}
