@@ -106,7 +106,7 @@ namespace Solitaire
     {
       JObject data;
 
-      if (JsonHelper.LoadFromFile(PerPath.GetUserSavePath(), out data))
+      if (JsonHelper.LoadFromFile(PerPath.GetUserSavePath(), out data, false))
       {
         LoadSyncInfo(data);
         UserStateManager.Load(data);
@@ -138,7 +138,7 @@ namespace Solitaire
 
       var path = PerPath.GetUserSavePath();
       var json = JsonHelper.Serialize(serDe);
-      FileHelper.SafeSave(path, json);
+      FileHelper.SafeSave(path, json, false);
 
       if (_wasLoadedFrom1_0_0)
       {

@@ -1,0 +1,9 @@
+using System;
+
+namespace Solitaire
+{
+    [AttributeUsage(AttributeTargets.Class)]
+    public class NoLogPrefixAttribute : Attribute
+    {
+    }
+}
