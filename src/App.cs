@@ -91,6 +91,7 @@ namespace Solitaire
 
 
 			Check.FetchLatestVersionIfNeeded();	// yield return しない
+			FriendsCode.Manager.RequestInfo( null );
 
 
 			yield return delay;

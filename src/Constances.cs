@@ -24,8 +24,8 @@ namespace Solitaire
             private const string _prodDomain = "https://prod.game-server.example/";
             private const string _apiSubUrl = "api/v1/";
 
-            public const string Domain = _prodDomain;
-            public const string ApiUrl = _prodDomain + _apiSubUrl;
+            public static string Domain { get { return System.Environment.GetEnvironmentVariable("SOLITAIRE_SERVER") ?? _prodDomain; } }
+            public static string ApiUrl { get { return Domain + _apiSubUrl; } }
         }
 
         public static class FrameRate

@@ -15,8 +15,8 @@ namespace Solitaire
 
         public static readonly string UnzipDir;
 
-        private const string _downloadUrl
-            = "http://cardgame.example/patch/gallery.zip";
+        private static string _downloadUrl
+            => Environment.GetEnvironmentVariable("SOLITAIRE_PATCH_URL") ?? "http://cardgame.example/patch/gallery.zip";
 
         static GalleryPatch()
         {
@@ -52,7 +52,7 @@ namespace Solitaire
             }
 
             var requestGone = Net.Download(_fileName, _downloadUrl, _downloadPath
-                , onDone: OnDone);
+                , doneCallback: OnDone);
 
             if (!Net.IsOk(requestGone))
             {

@@ -190,7 +190,7 @@ namespace Solitaire
                     break;
 
                 case "device_data_conflict":
-                    if (response.Member.HasSaveData())
+                    if (myData != null && response.Member.HasSaveData())
                         OnConflictLogin(status, storeId, myData, new LoginResponse.AllMember() { Device = response.Member });
                     else
                         OnSuccessLogin(storeId, response.Member);
@@ -212,7 +212,7 @@ namespace Solitaire
                             else if (storeHasSaveData)
                                 OnSuccessLogin(storeId, store);
                             else
-                                OnSuccessLogin(storeId, null); // 데이터 없음. sync key만 받고 추후 업로드한다.
+                                OnSuccessLogin(storeId, store); // 데이터 없음. sync key만 받고 추후 업로드한다.
                         }
                         else
                         {

@@ -102,6 +102,7 @@ namespace Solitaire.FriendsCode
                 {
                     case AcceptResponseCode.Success:
                     case AcceptResponseCode.MaxReached:
+                        if (reward == null) break;
                         loadScene = true;
                         LoadRewardScene(reward.Value);
                         break;

@@ -33,7 +33,7 @@ namespace Solitaire.ServerApi
             var callback = doneCallback;
             var key = (_nextRequestKey++).ToString();
 
-            return Net.Request(key, "https://game.example/api/v1/" + api, headers, rawPostData, null, callback);
+            return Net.Request(key, Config.Server.ApiUrl + api, headers, rawPostData, null, callback);
         }
 
         public static JObject Set(this JObject thiz, string key, JToken value)

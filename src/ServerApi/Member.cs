@@ -91,7 +91,7 @@ namespace Solitaire.ServerApi
             {
                 if (Net.IsSuccess(response))
                 {
-                    var data = JsonHelper.Deserialize<LinkedAccountsResponse>(www.text);
+                    var data = JsonUtility.FromJson<LinkedAccountsResponse>(www.text);
                     callback.CheckAndCall(response, data);
                 }
                 else

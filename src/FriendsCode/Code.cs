@@ -1,0 +1,6 @@
+namespace Solitaire.FriendsCode
+{
+    public enum Code : int
+    {
+    }
+}
