@@ -165,7 +165,7 @@ public class AchievementNotification : ScreenAspectHandler {
     
     // set values
     Title.text = AchievementText.Title(itemToShow);
-    Goal.text = AchievementEval.ResolveGoalString(itemToShow, withProg:false);
+    Goal.text = AchievementEval.ResolveGoalString(itemToShow, preferShort:false);
 
     // rebuild animation
     transform.localPosition = GetStartPosition();

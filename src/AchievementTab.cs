@@ -163,13 +163,13 @@ namespace Solitaire
                     Key = item.Key,
                     State = state,
                     Title = AchievementText.Title(item),
-                    Goal = AchievementEval.ResolveGoalString(item),
+                    Goal = AchievementEval.ResolveGoalString(item, preferShort: false),
                 };
 
                 if (state != AchievementState.Rewarded)
                 {
                     model.HasProgress = (group.Source.Type == AchievementSourceType.StatDB) &&
-                                        (group.RequirementCompare == AchievementCompare.None || group.RequirementCompare == AchievementCompare.GT) &&
+                                        (group.RequirementCompare == AchievementCompare.GE || group.RequirementCompare == AchievementCompare.GT) &&
                                         (item.RequirementTotal.HasValue);
 
                     if (model.HasProgress)

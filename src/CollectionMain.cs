@@ -69,7 +69,7 @@ namespace Solitaire
                 return;
             }
 
-            DeckGashaHelper.BuyGashaWithCoinAndLoadScene(purchase: false);
+            DeckGashaHelper.BuyGashaWithCoinAndLoadScene(skipIntro: false);
         }
 
         private void AfterScreenAspectChange(ScreenAspect aspect)

@@ -3,96 +3,6 @@ using UnityEngine;
 
 namespace Solitaire
 {
-	// NOTE: 順番・値は A2 に合わせる
-	public enum ColorTag
-	{
-		GameBG,
-		MenuButton,
-		MenuButtonPressed,
-		MenuButtonHighlight,
-		MenuBarBG,
-		MenuBarShadow,
-		MenuTextLabel,
-		MenuTextValue,
-		MenuTextLabelHighlight,
-		MenuButtonInvert,
-		SlotSymbol,
-		SlotBG,
-		SlotShadow,
-		SlotSymbolShadow,
-		SlotHighlight,
-		ScoreboardBG,
-		ScoreboardShadow,
-		ScoreboardHighlight,
-		TabActiveBG,
-		TabInactiveBG,
-		TabActiveButton,
-		TabInactiveButton,
-		TabBoarder,
-		ButtonLabel,
-		ButtonBGPositive,
-		ButtonBGNegative,
-		PopupBG,
-		AchievementActiveBG,
-		AchievementActiveTitle,
-		AchievementActiveGoal,
-		AchievementCompleteBG,
-		AchievementCompleteTitle,
-		AchievementCompleteGoal,
-		AchievementProgressBar,
-		AchievementProgressBG,
-		AchievementProgressText,
-		AchievementRewardBG,
-		AchievementRewardText,
-		AchievementRewardClaimBG,
-		AchievementRewardClaimText,
-		AchievementCheckBubble,
-		AchievementCheckIcon,
-		ChallengeBG,
-		ChallengeDarkBG,
-		ChallengeTitle,
-		ChallengeClose,
-		ChallengeTabSelected,
-		ChallengeTabSelectedBG,
-		ChallengeTabDeselected,
-		ChallengeTabDeselectedBG,
-		ChallengeWideTabBG,
-		ChallengeWideTabDeselected,
-		ChallengeWideTabDeselectedBG,
-		SettingsBG,
-		SettingsTitle,
-		SettingsCloseButton,
-		SettingsToggleTitle,
-		SettingsToggleSelectedBG,
-		SettingsToggleSelectedContent,
-		SettingsToggleSelectedIconX,
-		SettingsToggleSelectedShadow,
-		SettingsToggleDeselectedBG,
-		SettingsToggleDeselectedContent,
-		SettingsToggleDeselectedIconX,
-		SettingsToggleDeselectedHighlight,
-		HUDMenuButtonHighlight,
-		StatsTableBG,
-		StatsTableHeadText,
-		StatsTableValueText,
-		StatsResetText,
-		StatsResetButton,
-		StatsResetButtonHighlight,
-		ResultBG,
-		ResultShadow,
-		ResultTitle,
-		ResultAchievement,
-		ResultAchievementHighlight,
-		ResultAchievementBubble,
-		ResultRewardBG,
-		ResultButton,
-		ResultButtonShadow,
-		ResultButtonHighlight,
-		ResultButtonText,
-		ResultShareBonusBG,
-		ResultSignageCoinBG,
-	}
-
 	public static class ColorTagToThemeIdx
 	{
 		public static int Map( ColorTag tag )
@@ -116,6 +26,9 @@ namespace Solitaire
 			case ColorTag.ScoreboardBG:					return 7;
 			case ColorTag.ScoreboardShadow:				return 8;
 			case ColorTag.ScoreboardHighlight:			return 9;
+			case ColorTag.CardRed:						return 11;
+			case ColorTag.CardBlack:					return 12;
+			case ColorTag.BoardShadow:					return 5;
 			case ColorTag.TabActiveBG:					return 1;
 			case ColorTag.TabInactiveBG:				return 7;
 			case ColorTag.TabActiveButton:				return 7;
@@ -166,6 +79,12 @@ namespace Solitaire
 			case ColorTag.ChallengeWideTabBG:			return 2;
 			case ColorTag.ChallengeWideTabDeselected:	return 8;
 			case ColorTag.ChallengeWideTabDeselectedBG:	return 14;
+			case ColorTag.ChallengeTallTabBGSelected:	return 1;
+			case ColorTag.ChallengeTallTabBGUnselected:	return 3;
+			case ColorTag.ChallengeTallTabFGSelected:	return 4;
+			case ColorTag.ChallengeTallTabFGUnselected:	return 7;
+			case ColorTag.ChallengeTopTabPanel:			return 1;
+			case ColorTag.ChallengeTopTabBG:			return 2;
 
 			case ColorTag.SettingsBG:				return 1;
 			case ColorTag.SettingsTitle:			return 4;

@@ -42,7 +42,7 @@ public static class DeckIdHelper
 			return "Library";
 		case (uint)DeckId.SnowTown:
 			return "SnowTown";
-		case (uint)DeckId.Invalid:
+		case unchecked((uint)DeckId.Invalid):
 			return "ComingSoon";
 		default:
 			Debug.LogError( "unhandled enum: " + thiz );
@@ -73,7 +73,7 @@ public static class DeckIdHelper
 			return "library";
 		case (uint)DeckId.SnowTown:
 			return "snowtown";
-		case (uint)DeckId.Invalid:
+		case unchecked((uint)DeckId.Invalid):
 			return "comingsoon";
 		default:
 			Debug.LogError( "unhandled enum: " + thiz );

@@ -37,6 +37,9 @@ namespace Solitaire
         ScoreboardBG = 16,
         ScoreboardShadow = 17,
         ScoreboardHighlight = 18,
+        CardRed = 19,
+        CardBlack = 20,
+        BoardShadow = 21,
         TabActiveBG = 25,
         TabInactiveBG = 26,
         TabActiveButton = 27,
@@ -98,6 +101,12 @@ namespace Solitaire
         ChallengeWideTabBG = 2508,
         ChallengeWideTabDeselected = 2509,
         ChallengeWideTabDeselectedBG = 2510,
+        ChallengeTallTabBGSelected = 2511,
+        ChallengeTallTabBGUnselected = 2512,
+        ChallengeTallTabFGSelected = 2513,
+        ChallengeTallTabFGUnselected = 2514,
+        ChallengeTopTabBG = 2515,
+        ChallengeTopTabPanel = 2516,
 
         ////////////////////3000
         AchievementActiveTitle = 3000,

@@ -99,7 +99,7 @@ namespace Solitaire {
             if (_db == null) {
                 if (GalleryPatch.IsDone) {
                     var dbDirFullPath = GalleryPatch.UnzipDir + "/text";
-                    _db = new TextLoader(dbDirFullPath, forceFullLoad: false);
+                    _db = new TextLoader(dbDirFullPath, fromResources: false);
                 }
                 if (_db == null) {
                     Debug.LogError("db not loaded: " + key);

@@ -347,7 +347,7 @@ public class GalleryPopup : MonoBehaviour {
 
     int? newPiece = GalleryShop.TryBuyPuzzle(_showingFrame);
     if (newPiece != null) {
-      Frame.Show(newPiece.Value, animate: true);
+      Frame.Show(newPiece.Value, anim: true);
       if (MyGallery.IsCompleted(_showingFrame)) {
         StartCoroutine(PlayCompleteAnim(gotPieces: null));
       }
@@ -359,7 +359,7 @@ public class GalleryPopup : MonoBehaviour {
   private void OnClickBuyCash() {
     GalleryShop.TryBuyCompleteFrameWithUI(_showingFrame, delegate(int[] gotPieces) {
       StartCoroutine(PlayCompleteAnim(gotPieces));
-    });
+    }, null);
   }
 
   private static string GetShareText() {

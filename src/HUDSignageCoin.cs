@@ -10,7 +10,7 @@ namespace Solitaire
         private Money _after;
         private Color _orgValueColor;
 
-        public Money Diff { get { return _after - _before; } }
+        public Money Diff { get { return (Money)(_after - _before); } }
 
         void Awake()
         {

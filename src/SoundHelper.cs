@@ -19,7 +19,7 @@ namespace Solitaire
             return url;
         }
 
-        public static Tweener DOTextMoneyWithCoinSound(UILabel label, Money start, Money end, float duration)
+        public static Tweener DOTextMoneyWithCoinSound(this UILabel label, Money start, Money end, float duration)
         {
             return DOTextMoneyWithCoinSound(label, start, end, duration, R.Sound.CoinApplied);
         }

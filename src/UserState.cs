@@ -59,7 +59,7 @@ namespace Solitaire
         state.LoadDefault();
       }
 
-      StatDB.Total.Set(StatId.MoneyEarnTotal, Wallet.Money);
+      StatDB.Total.Set(StatId.MoneyEarnTotal, (int)Wallet.Money);
     }
 
     //============================================================================
@@ -73,7 +73,7 @@ namespace Solitaire
       var needsMigration = !StatDB.Total.Get(StatId.MoneyEarnTotal, out dummy);
       if (needsMigration)
       {
-        StatDB.Total.Set(StatId.MoneyEarnTotal, Wallet.Money);
+        StatDB.Total.Set(StatId.MoneyEarnTotal, (int)Wallet.Money);
 
         // Gallery
         foreach (var db in MyDeck.Each())

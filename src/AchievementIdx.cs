@@ -1,0 +1,7 @@
+namespace Solitaire
+{
+    public enum AchievementIdx : int
+    {
+        Unlock_CompleteAll = 1,
+    }
+}
