@@ -27,7 +27,7 @@ public class FXButterfly : MonoBehaviour {
   void Update() {
     if (_state != State.Heading) { return; }
 
-    if (_destination.InsideSquare(transform.localPosition)) {
+    if (_destination.InsideSquare(transform.localPosition, 0.1f)) {
       if (_sitAfterReach) { Sit(); }
       if (DestroyAfterReach) { this.DestroyGO(); }
     } else {

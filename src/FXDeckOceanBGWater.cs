@@ -62,7 +62,7 @@ public class FXDeckOceanBGWater : MonoBehaviour {
             yield return new WaitForSeconds(delay);
             anim.SetGOActive(true);
             t.localPosition = SampleTwinklePos();
-            anim.Play();
+            anim.Play(0);
         }
     }
 

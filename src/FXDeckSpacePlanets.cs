@@ -67,7 +67,7 @@ namespace Solitaire
 
             yield return new WaitForSeconds(0.15f);
 
-            DOTweenHelper.DOScale0(t).SetDelay(hideDelay);
+            DOTweenHelper.DOScale0(t, 0.15f).SetDelay(hideDelay);
 
             yield return new WaitForSeconds(1.7f);
 

@@ -1,4 +1,5 @@
 using GAF.Core;
+using DG.Tweening;
 using UnityEngine;
 
 namespace Solitaire

@@ -31,7 +31,7 @@ namespace Solitaire
             return false;
         }
 
-        public static bool HasWorldTouchInsideSquare(Transform center, float halfWidth, float offsetX = 0, float offsetY = 0)
+        public static bool HasWorldTouchInsideSquare(this Transform center, float halfWidth, float offsetX = 0, float offsetY = 0)
         {
             if (!UnityHelper.HasTouch())
             {

@@ -47,6 +47,7 @@ namespace Solitaire {
 
 		public Transform					BoardRoot			{ get { return Board.transform; } }
 		public bool						HasWin				{ get; private set; }
+		public bool						WasUIStarted		{ get { return Fsm.AnyState(GameState.Ceremony, GameState.GameEnd); } }
 
 		bool							_canShowAutoCompleteLayer = true;
 
@@ -624,7 +625,7 @@ namespace Solitaire {
 			});
 			
 			Fsm.Regist(GameState.Play)
-			.AddFirstEnter(delegate {
+			.AddFirstEnter(delegate() {
 				_hasStartedPlay = true;
 				GameDef.Next.DidStartPlay = true;
 				this.Timer.Start();
@@ -678,7 +679,7 @@ namespace Solitaire {
 			});
 			
 			Fsm.Regist(GameState.Ceremony)
-			.AddFirstEnter(delegate {
+			.AddFirstEnter(delegate() {
 				ScreenOrientationLock.Lock(this);
 				HUD.ShowTapToSkipCeremony();
 				HUD.HideAutoCompleteLayer();
@@ -690,12 +691,12 @@ namespace Solitaire {
 					Fsm.Next();
 				}));
 			})
-			.AddExit(delegate {
+			.AddExit(delegate() {
 				HUD.HideTapToSkipCeremony();
 			});
 			
 			Fsm.Regist(GameState.GameEnd)
-			.AddFirstEnter(delegate {
+			.AddFirstEnter(delegate() {
 				HUD.HUDPanel.HideWidgetsForCeremony();
 				HUD.HUDPanel.HideSideBar();
 				HUD.ShowResultLayer(ProducingResult);

@@ -383,12 +383,12 @@ namespace Solitaire
 
     private void AddRobotSpawner()
     {
-      this.gameObject.AddComponent<FXDeckSpaceRobotSpawner>().Init(ground: Ground);
+      this.gameObject.AddComponent<FXDeckSpaceRobotSpawner>().Init(parent: Ground);
     }
 
     private void AddAlienSpawner()
     {
-      this.gameObject.AddComponent<FXDeckSpaceAlienSpawner>().Init(catchPartent: VolatileParent);
+      this.gameObject.AddComponent<FXDeckSpaceAlienSpawner>().Init(volatileParent: VolatileParent);
     }
 
     #endregion

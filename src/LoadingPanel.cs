@@ -77,7 +77,7 @@ namespace Solitaire
                 .SetDelay(delay);
 
             Indicator.transform
-                .DOLocalRotateForever(duration: 0.6f)
+                .DOLocalRotateForever(period: 0.6f)
                 .SetUpdate(isIndependentUpdate: true);
         }
 

@@ -90,7 +90,7 @@ namespace Solitaire
             thiz.onChange.Add(new EventDelegate(() => callback()));
         }
 
-        public static void SetOnClick(GameObject go, System.Action callback)
+        public static void SetOnClick(this GameObject go, System.Action callback)
         {
             UIEventListener.Get(go).onClick = x => callback.CheckAndCall();
         }
@@ -105,17 +105,17 @@ namespace Solitaire
             UIEventListener.Get(thiz.gameObject).shouldPlaySound = false;
         }
 
-        public static DG.Tweening.Tweener TweenDownAsHeight(UIWidget widget, float duration)
+        public static DG.Tweening.Tweener TweenDownAsHeight(this UIWidget widget, float duration)
         {
             return widget.transform.DOLocalMoveY(-widget.height, duration).SetRelative();
         }
 
-        public static DG.Tweening.Tweener TweenRightAsWidth(UIWidget widget, float duration)
+        public static DG.Tweening.Tweener TweenRightAsWidth(this UIWidget widget, float duration)
         {
             return widget.transform.DOLocalMoveX(widget.width, duration).SetRelative();
         }
 
-        public static DG.Tweening.Tweener TweenLeftAsWidth(UIWidget widget, float duration)
+        public static DG.Tweening.Tweener TweenLeftAsWidth(this UIWidget widget, float duration)
         {
             return widget.transform.DOLocalMoveX(-widget.width, duration).SetRelative();
         }
@@ -200,8 +200,8 @@ namespace Solitaire
             }
         }
 
-        public static void MoveLayoutAndActive(Transform tall, Transform wide, ScreenAspect aspect,
-                                               bool skipIfAlreadyActive, bool updateAnchor)
+        public static void MoveLayoutAndActive(this Transform tall, Transform wide, ScreenAspect aspect,
+                                               bool skipIfAlreadyActive = false, bool updateAnchor = false)
         {
             var isTall = ScreenAspectHelper.IsTall(aspect);
 

@@ -72,7 +72,7 @@ namespace Solitaire {
 
         void OnClick(SystemLanguage lang) {
             MyLang.Set (lang);
-            GameManager.Cur.PrepareForSceneChange ();
+            GameManager.Cur.PrepareForSceneChange (true);
             SceneLoader.LoadGame ();
         }
     }

@@ -12,16 +12,16 @@ namespace Solitaire {
 			return (deg % 360.0f + 360.0f) % 360.0f;
 		}
 		static float Deg(float v) { return v * Mathf.Rad2Deg; }
-		public static float LerpAngleAsRad(float a, float b, float t) {
+		public static float LerpAngleAsRad(this float a, float b, float t) {
 			return Mathf.Deg2Rad * Mathf.LerpAngle(Deg(a), Deg(b), t);
 		}
 
-		public static bool CheckDirectionRightByDeg(float deg) {
+		public static bool CheckDirectionRightByDeg(this float deg) {
 			// 90~270 = left, 270~90 = right
 			float a = WrapDeg(deg);
 			return a <= 90f || a > 270f;
 		}
-		public static Vector2 RadTo2(float value) {
+		public static Vector2 RadTo2(this float value) {
 			return new Vector2(Mathf.Cos(value), Mathf.Sin(value));
 		}
 
