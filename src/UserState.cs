@@ -59,7 +59,7 @@ namespace Solitaire
         state.LoadDefault();
       }
 
-      StatDB.Total.Set(StatId.MoneyEarnTotal, Wallet.Money);
+      StatDB.Total.Set(StatId.MoneyEarnTotal, (int)Wallet.Money);
     }
 
     //============================================================================
@@ -73,7 +73,7 @@ namespace Solitaire
       var needsMigration = !StatDB.Total.Get(StatId.MoneyEarnTotal, out dummy);
       if (needsMigration)
       {
-        StatDB.Total.Set(StatId.MoneyEarnTotal, Wallet.Money);
+        StatDB.Total.Set(StatId.MoneyEarnTotal, (int)Wallet.Money);
 
         // Gallery
         foreach (var db in MyDeck.Each())
@@ -106,7 +106,7 @@ namespace Solitaire
     {
       JObject data;
 
-      if (JsonHelper.LoadFromFile(PerPath.GetUserSavePath(), out data))
+      if (JsonHelper.LoadFromFile(PerPath.GetUserSavePath(), out data, false))
       {
         LoadSyncInfo(data);
         UserStateManager.Load(data);
@@ -138,7 +138,7 @@ namespace Solitaire
 
       var path = PerPath.GetUserSavePath();
       var json = JsonHelper.Serialize(serDe);
-      FileHelper.SafeSave(path, json);
+      FileHelper.SafeSave(path, json, false);
 
       if (_wasLoadedFrom1_0_0)
       {
