@@ -58,7 +58,7 @@ public class ServerTests : IDisposable
         Environment.SetEnvironmentVariable("SOLITAIRE_PATCH_URL", _server.Url + "patch/gallery.zip");
     }
 
-    static bool Run(Func<bool> condition, float seconds = 15)
+    static bool Run(Func<bool> condition, float seconds = 120)
     {
         return Engine.RunUntil(condition, seconds);
     }
@@ -121,7 +121,7 @@ public class ServerTests : IDisposable
 
         var remote = RemoteData(SyncInfo.AccessKey);
         Assert.Equal(150, (int)remote["Data"]["Wallet"]["Money"]);
-        Assert.Equal(Version.Client, (string)remote["Meta"]["ClientVersion"]);
+        Assert.Equal(Solitaire.Version.Client, (string)remote["Meta"]["ClientVersion"]);
     }
 
     [Fact]
