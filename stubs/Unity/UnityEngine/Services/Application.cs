@@ -13,7 +13,7 @@ namespace UnityEngine
 		public static int targetFrameRate = -1;
 		public static string version => "1.0.0";
 		public static SystemLanguage systemLanguage => SystemLanguage.English;
-		public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
+		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
 		public static string persistentDataPath
 		{
