@@ -1,8 +1,10 @@
 // The start: does Unity's part for the first scene (StartMain and Init, as the scene sets them) and runs frames.
-using System;
 using System.Globalization;
+using System.IO;
 using Solitaire;
+using Solitaire.ServerApi;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 static class Program
 {
@@ -30,5 +32,9 @@ static class Program
 		Engine.RunFor(seconds);
 		Debug.Log("[Example] quitting after " + seconds + " s");
 		Application.Quit();
+
+		Debug.Log("[Example] scene: " + SceneManager.GetActiveScene().name + ", coins: " + (int)Wallet.Money
+			+ ", latest version: " + Check.CheckedLatestVersion
+			+ ", save written: " + File.Exists(Path.Combine(Application.persistentDataPath, "User", "save.dat")));
 	}
 }
