@@ -61,8 +61,6 @@ namespace Solitaire
                 return;
             }
             _gm.OnClickPauseButton();
-
-            Destroy(gameObject);
         }
 
         void OnClickRetryButton()

@@ -147,6 +147,7 @@ namespace Solitaire
 
         void PushToPoolSelf()
         {
+            R.HUD.PushResultPanel(this);
         }
 
         void RestartGame(GameRestartMode mode)

@@ -1,0 +1,144 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Solitaire;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Moving between scenes through SceneLoader and the stand-in SceneManager: what each scene is given to show.
+public class SceneTests
+{
+    static bool _subscribed;
+
+    static void Fresh()
+    {
+        var dir = Path.Combine(Path.GetTempPath(), "scene-tests-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
+        Engine.Reset();
+        UserStateManager.LoadDefault();
+        DeckGashaInitial.Load();
+        if (!_subscribed)
+        {
+            _subscribed = true;
+            // As App.Init does.
+            SceneManager.sceneLoaded += (scene, mode) => SceneLoader.OnSceneWasLoaded();
+        }
+    }
+
+    static string Scene => SceneManager.GetActiveScene().name;
+
+    static T Child<T>(GameObject parent) where T : Component
+    {
+        var go = new GameObject(typeof(T).Name);
+        go.transform.SetParent(parent.transform, false);
+        return go.AddComponent<T>();
+    }
+
+    static void Click(Component button)
+    {
+        UIEventListener.Get(button.gameObject).OnClick();
+    }
+
+    // The OpenChest scene's OK button (the scene's art is not here, so its handler is reached directly).
+    static void ClickOkOnOpenChest()
+    {
+        var main = new GameObject("OpenChest").AddComponent<OpenChestMain>();
+        typeof(OpenChestMain).GetMethod("OnClickOk", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main, null);
+    }
+
+    [Fact]
+    public void CoinGashaOpensTheChestSceneForItsResultAndOkOpensThatDeckDetail()
+    {
+        Fresh();
+        Wallet.GiveForDebug((Money)((int)Economy.PriceOfDeckGasha * 2));
+
+        Assert.True(DeckGashaHelper.BuyGashaWithCoinAndLoadScene(false));
+
+        Assert.Equal("OpenChest", Scene);
+        var vars = OpenChestMain.Vars;
+        Assert.True(vars.GashaResultToShow.IsNew);
+        Assert.True(MyDeck.HasDeck(vars.GashaResultToShow.DeckId));
+        Assert.Equal(OpenChestMain.PlayState.Intro, vars.PlayStart);
+        Assert.True(vars.ShowMoreButton); // coins left for another
+        Assert.False(vars.ShowResultNum);
+
+        ClickOkOnOpenChest();
+
+        Assert.Equal("DeckDetail", Scene);
+        Assert.Equal(vars.GashaResultToShow.DeckId, DeckDetailMain.StartDeckId);
+    }
+
+    [Fact]
+    public void TenGashaResultsAreShownInTurnThenTheCallbackRuns()
+    {
+        Fresh();
+        // As DeckGasha does once the store has paid for gasha.10.
+        var results = IAPGive.GiveGasha10().ToArray();
+        var done = 0;
+        SceneLoader.LoadOpenChest(results, () => done++);
+
+        for (var i = 0; i != results.Length; i++)
+        {
+            Assert.Equal("OpenChest", Scene);
+            var vars = OpenChestMain.Vars;
+            Assert.Equal(results[i], vars.GashaResultToShow);
+            Assert.True(vars.ShowResultNum);
+            Assert.Equal(i + 1, vars.ResultNumCur);
+            Assert.Equal(10, vars.ResultNumLast);
+            Assert.False(vars.ShowMoreButton);
+            Assert.Equal(0, done);
+            ClickOkOnOpenChest();
+        }
+        Assert.Equal(1, done);
+        Assert.Null(OpenChestMain.Vars.ClickOkOverrideOnce);
+    }
+
+    [Fact]
+    public void FriendsCodeCloseGoesBackToTheSpaceDeckDetailItCameFrom()
+    {
+        Fresh();
+        SceneLoader.LoadDeckDetail(DeckId.Penguin);
+
+        // The Space deck's content: Enter code.
+        SceneLoader.LoadFriendsCode(SceneLoader.FriendsCodeLoadFrom.DeckDetail);
+        Assert.Equal("FriendsCode", Scene);
+
+        var root = new GameObject("FriendsCode");
+        root.SetActive(false);
+        var main = root.AddComponent<Solitaire.FriendsCode.Main>();
+        var close = Child<UIWidget>(root);
+        main.CloseButtons = new[] { close };
+        main.RequestButton = Child<UIWidget>(root);
+        var input = new GameObject("Input");
+        input.SetActive(false);
+        main.Input = input.AddComponent<Solitaire.FriendsCode.Input>();
+        root.SetActive(true);
+
+        Click(close);
+
+        Assert.Equal("DeckDetail", Scene);
+        Assert.Equal(DeckId.Space, DeckDetailMain.StartDeckId);
+    }
+
+    [Fact]
+    public void AttendanceAchievementIsCheckedWhenASceneStarts()
+    {
+        Fresh();
+        var key = new AchievementKey("Attendance", (AchievementIdx)1);
+        Assert.True(AchievementUserState.IsOnProgress(key));
+
+        StatDB.Total.Set(StatId.ConsecutiveAttendance, 2);
+        SceneLoader.LoadChallenge();
+        Assert.True(SceneLoader.IsChallengeScene());
+        Assert.True(AchievementUserState.IsOnProgress(key));
+
+        StatDB.Total.Set(StatId.ConsecutiveAttendance, 3);
+        SceneLoader.LoadGame();
+        Assert.True(SceneLoader.IsGameScene());
+        Assert.False(AchievementUserState.IsOnProgress(key));
+        Assert.Null(AchievementUserState.FindOnProgressForGroup("Attendance"));
+    }
+}
