@@ -177,7 +177,7 @@ namespace Solitaire
             List<AchievementItem> completedItems = null;
             foreach (var item in itemsOnProgressForCheckWhenStatDBChange) {
                 AchievementGroup group = item.Group;
-                if (group.Source is not AchievementSourceStatDB sourceStatDB) {
+                if (!(group.Source is AchievementSourceStatDB sourceStatDB)) {
                     Debug.LogError("source must be StatDB");
                     continue;
                 }

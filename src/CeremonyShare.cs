@@ -160,7 +160,7 @@ public static class CeremonyShare {
   static bool ShareOnTwitter(string shareUrl, string text, System.Action<bool> onComplete) {
     // can't share both title and text on twitter
 
-    bool opened = TwitterNativeShare.Share(text, shareUrl);
+    bool opened = TwitterNativeShare.Share(text, shareUrl, null);
     if (opened) {
       onComplete.CheckAndCall(true); // can't confirm result
       return true;

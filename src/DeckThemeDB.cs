@@ -6,6 +6,11 @@ namespace Solitaire
 
 public static class DeckThemeDB
 {
+	public static class ButtonIndex
+	{
+		public const int NGUIColor = 4;
+	}
+
 	static Dictionary<DeckId, DeckTheme> _dict;
 	static DeckTheme _default = null;
 

@@ -151,7 +151,7 @@ public class GalleryPopup : MonoBehaviour {
     WaitForSeconds delay = new WaitForSeconds(delayTime);
 
     for (int i = 0; i != gotPieces.Length; ++i) {
-      Frame.Show(gotPieces[i], animate: true);
+      Frame.Show(gotPieces[i], anim: true);
       yield return delay;
     }
   }
@@ -396,8 +396,8 @@ public class GalleryPopup : MonoBehaviour {
     CaptureScreenShot(delegate (bool success, string savePath) {
       if (!success) return;
 
-      bool ok = TwitterNativeShare.Share(GetShareText(), saveName: null,
-          screenCapturePath: savePath);
+      bool ok = TwitterNativeShare.Share(GetShareText(), url: null,
+          imgPath: savePath);
       if (ok) {
         PlayAfterShare();
         return;

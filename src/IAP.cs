@@ -33,7 +33,7 @@ public class IAP : IStoreListener
 
 	public void Update()
 	{
-		if ( _retryInitializeAt.HasValue && Time.realtimeSinceStartup >= _retryInitializeAt.Value ) {
+		if ( _retryInitializeAt.HasValue && Time.unscaledTime >= _retryInitializeAt.Value ) {
 			RequestInitialize();
 		}
 	}
@@ -72,7 +72,7 @@ public class IAP : IStoreListener
 	{
 		Debug.LogWarning( "IAP initialize failed: " + error );
 		_initializing = false;
-		_retryInitializeAt = Time.realtimeSinceStartup + _retryInitializeDelay;
+		_retryInitializeAt = Time.unscaledTime + _retryInitializeDelay;
 	}
 
 	public PurchaseProcessingResult ProcessPurchase( PurchaseEventArgs e )

@@ -113,7 +113,7 @@ namespace Solitaire
     // predictions
     //============================================================================
     #region Prediction
-    public static bool CanShowGallery(DeckId deckId) { return deckId != DeckId.Space && IsCompleted(deckId); }
+    public static bool CanShowGallery(this DeckId deckId) { return deckId != DeckId.Space && IsCompleted(deckId); }
 
     public static bool HasAtLeastOneCompletedDeck()
     {

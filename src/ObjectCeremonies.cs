@@ -282,7 +282,7 @@ namespace Solitaire
         {
             // 月を非表示にする
             if (gameMod != null) {
-                if (gameMod is(GameModNight)) {
+                if (gameMod is GameModNight) {
                     var gameModNight = (GameModNight)gameMod;
                     gameModNight.HideMoon();
                 }
@@ -322,7 +322,7 @@ namespace Solitaire
         {
             // 月を非表示にする
             if (gameMod != null) {
-                if (gameMod is(GameModNight)) {
+                if (gameMod is GameModNight) {
                     var gameModNight = (GameModNight)gameMod;
                     gameModNight.HideMoon();
                 }
