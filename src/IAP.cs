@@ -63,6 +63,7 @@ public class IAP : IStoreListener
 	{
 		_initializing = false;
 		_controller = controller;
+		Debug.Log( "IAP initialized: " + controller.products.all.Length + " products" );
 		foreach ( var product in controller.products.all ) {
 			IAPPriceCache.Set( product.definition.id, product.metadata.localizedPriceString );
 		}

@@ -36,6 +36,8 @@ public class StartTests
 			var first = Boot(dataPath, server);
 			Assert.Contains("DealDB load", first);
 			Assert.Contains("AchievementDB loaded", first);
+			Assert.DoesNotContain("Error", first);
+			Assert.Contains("IAP initialized", first);
 			Assert.Contains("login done: new", first);
 			Assert.Contains("update success", first);
 			Assert.Contains("GalleryPatch done", first);

@@ -19,6 +19,7 @@ namespace GameServer
     public sealed class Server : IDisposable
     {
         public const string DefaultLatestVersion = "1.0.0";
+        private const string _noData = "{}";
         private const int _maxFriends = 5;
         private static readonly TimeSpan _codeLifetime = TimeSpan.FromDays(1);
         private static readonly JsonSerializerOptions _json = new JsonSerializerOptions { PropertyNamingPolicy = null };
@@ -27,7 +28,7 @@ namespace GameServer
         {
             public string AccessKey;
             public string SyncKey;
-            public string Data = string.Empty;
+            public string Data = _noData;
             public int Code = -1;
             public DateTime CodeValidUntil;
             public readonly HashSet<Member> Friends = new HashSet<Member>();
@@ -173,7 +174,7 @@ namespace GameServer
                 _byStore[storeId] = member;
             }
 
-            if (status == "logined" && (int?)body["dirty_flag"] == 1 && member.Data.Length != 0)
+            if (status == "logined" && (int?)body["dirty_flag"] == 1 && member.Data != _noData)
             {
                 status = "device_data_conflict";
             }
@@ -194,7 +195,7 @@ namespace GameServer
                 return Json(new { member = new { sync_key = member.SyncKey, data = member.Data } }, 409);
             }
 
-            member.Data = (string)body["data"] ?? string.Empty;
+            member.Data = (string)body["data"] ?? _noData;
             member.SyncKey = NewKey();
             return Json(new { member = new { sync_key = member.SyncKey } });
         }

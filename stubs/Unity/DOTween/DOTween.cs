@@ -12,7 +12,6 @@ namespace DG.Tweening
 		internal const float DefaultOvershoot = 1.70158f;
 
 		static readonly List<Tween> _tweens = new List<Tween>();
-		static int _lastFrame;
 
 		static DOTween()
 		{
@@ -21,16 +20,7 @@ namespace DG.Tweening
 
 		internal static void Add(Tween tween)
 		{
-			DropAfterReset();
 			_tweens.Add(tween);
-		}
-
-		// Engine.Reset (tests) restarts the frame count: the tweens of the run before end with it
-		static void DropAfterReset()
-		{
-			if (Time.frameCount < _lastFrame)
-				_tweens.Clear();
-			_lastFrame = Time.frameCount;
 		}
 
 		internal static void Remove(Tween tween)
@@ -41,7 +31,6 @@ namespace DG.Tweening
 
 		static void Update()
 		{
-			DropAfterReset();
 			foreach (var tween in _tweens.ToArray())
 			{
 				if (!tween.isActive || !tween.isPlaying)
