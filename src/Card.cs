@@ -22,7 +22,5 @@ namespace Solitaire
     public bool IsFaceDown() => !_isFaceUp;
 
     public static implicit operator CardKey(Card card) => card.Key;
-
-    public override string ToString() => Key.ToString();
   }
 }

@@ -23,15 +23,9 @@ namespace Solitaire
 
     public static bool IsOnBase(this PileIdx idx) => idx == PileIdx.First;
 
-    /// <summary>
-    /// tableauでtargetの上にsrcを置けるかどうか（色違いでランクがひとつ下）
-    /// </summary>
     public static bool CanPutOnInTableau(CardKey target, CardKey src) =>
       target.Color != src.Color && (int)src.Rank == (int)target.Rank - 1;
 
-    /// <summary>
-    /// foundationでtargetの上にsrcを置けるかどうか（同じスートでランクがひとつ上）
-    /// </summary>
     public static bool CanPutOnInFoundation(CardKey target, CardKey src) =>
       target.Suit == src.Suit && target.IsUpperRank(src);
 

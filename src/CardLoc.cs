@@ -1,8 +1,5 @@
 namespace Solitaire
 {
-  /// <summary>
-  /// カードの場所。種類とpileの番号、pileの中の位置が同じなら等しい
-  /// </summary>
   public abstract class CardLoc
   {
     public PileIdx PileIdx { get; }
@@ -33,7 +30,5 @@ namespace Solitaire
     }
 
     public override int GetHashCode() => (GetType().Name.Length * 31 + PileNo) * 64 + (int)PileIdx;
-
-    public override string ToString() => GetType().Name + "(" + PileNo + ", " + (int)PileIdx + ")";
   }
 }

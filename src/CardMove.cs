@@ -12,7 +12,5 @@ namespace Solitaire
       From = from;
       To = to;
     }
-
-    public override string ToString() => Key + ": " + From + " -> " + To;
   }
 }

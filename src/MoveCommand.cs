@@ -9,9 +9,6 @@ namespace Solitaire
       Move = move;
     }
 
-    /// <summary>
-    /// K以外のカードを動かしてtableauのpileを空にする移動かどうか
-    /// </summary>
     public bool IsEmptyingTableauMoveExceptK() =>
       Move.From.IsTableau() && Move.From.PileIdx.IsOnBase() && !Move.Key.Rank.IsK();
   }

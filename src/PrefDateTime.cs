@@ -6,7 +6,7 @@ namespace Solitaire
 {
     public class PrefDateTime
     {
-        const string Format = "yyyy-MM-dd HH:mm:ss";
+        const string _format = "yyyy-MM-dd HH:mm:ss";
 
         readonly string _key;
 
@@ -18,14 +18,14 @@ namespace Solitaire
         public DateTime? TryGet()
         {
             DateTime value;
-            if (DateTime.TryParseExact(GetAsString(), Format, CultureInfo.InvariantCulture, DateTimeStyles.None, out value))
+            if (DateTime.TryParseExact(GetAsString(), _format, CultureInfo.InvariantCulture, DateTimeStyles.None, out value))
                 return value;
             return null;
         }
 
         public void Set(DateTime value)
         {
-            PlayerPrefs.SetString(_key, value.ToString(Format, CultureInfo.InvariantCulture));
+            PlayerPrefs.SetString(_key, value.ToString(_format, CultureInfo.InvariantCulture));
         }
 
         public void Delete()

@@ -4,12 +4,12 @@ namespace Solitaire
 {
     public static class TimeHelper
     {
-        static readonly TimeSpan JstOffset = TimeSpan.FromHours(9);
+        static readonly TimeSpan _jstOffset = TimeSpan.FromHours(9);
 
         // today's date in Japan Standard Time (UTC+9)
         public static DateTime NowJustDate()
         {
-            return (DateTime.UtcNow + JstOffset).Date;
+            return (DateTime.UtcNow + _jstOffset).Date;
         }
 
         public static bool ExactlyOneDayPassed(DateTime now, DateTime last)
