@@ -237,12 +237,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static void RunFrames(int count)
-		{
-			for (int i = 0; i < count; i++)
-				Step();
-		}
-
 		public static void RunFor(float seconds)
 		{
 			var end = UnscaledNow + seconds - 1e-5;
@@ -259,13 +253,6 @@ namespace UnityEngine
 				Thread.Sleep(1);
 			}
 			return condition();
-		}
-
-		public static void Pause(bool paused)
-		{
-			foreach (var mb in Behaviours.ToArray())
-				if (mb._awoken && !mb._destroyed)
-					Send(mb, "OnApplicationPause", paused);
 		}
 
 		public static void Quit()

@@ -57,12 +57,6 @@ namespace UnityEngine
 					c._done = true;
 		}
 
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null && routine._owner == this)
-				routine._done = true;
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (var c in Engine.Coroutines)

@@ -52,8 +52,6 @@ namespace UnityEngine
 			Engine.PendingDestroys.Add((obj, Time.time + t));
 		}
 
-		public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			if (target is GameObject go)
@@ -101,7 +99,7 @@ namespace UnityEngine
 
 		static GameObject CloneHierarchy(GameObject original, out Dictionary<Object, Object> map)
 		{
-			map = new Dictionary<Object, Object>(ReferenceComparer.Instance);
+			map = new Dictionary<Object, Object>();
 			var clone = CloneObjects(original, map);
 			clone.name = original.name + "(Clone)";
 			foreach (var pair in map.ToArray())
@@ -139,11 +137,11 @@ namespace UnityEngine
 			return go;
 		}
 
-		static readonly Type[] CoreTypes = { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(ScriptableObject) };
+		static readonly Type[] _coreTypes = { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(ScriptableObject) };
 
 		static void CopyFields(Object from, Object to, Dictionary<Object, Object> map)
 		{
-			for (var type = from.GetType(); type != null && Array.IndexOf(CoreTypes, type) < 0; type = type.BaseType)
+			for (var type = from.GetType(); type != null && Array.IndexOf(_coreTypes, type) < 0; type = type.BaseType)
 			{
 				bool standIn = type.Assembly == typeof(Object).Assembly;
 				foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -174,13 +172,6 @@ namespace UnityEngine
 				default:
 					return value;
 			}
-		}
-
-		sealed class ReferenceComparer : IEqualityComparer<Object>
-		{
-			public static readonly ReferenceComparer Instance = new ReferenceComparer();
-			public bool Equals(Object a, Object b) => ReferenceEquals(a, b);
-			public int GetHashCode(Object o) => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(o);
 		}
 	}
 }

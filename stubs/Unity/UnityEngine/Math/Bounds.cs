@@ -51,7 +51,5 @@ namespace UnityEngine
 			SetMinMax(new Vector3(Math.Min(lo.x, point.x), Math.Min(lo.y, point.y), Math.Min(lo.z, point.z)),
 				new Vector3(Math.Max(hi.x, point.x), Math.Max(hi.y, point.y), Math.Max(hi.z, point.z)));
 		}
-
-		public override string ToString() => $"Center: {center}, Extents: {extents}";
 	}
 }

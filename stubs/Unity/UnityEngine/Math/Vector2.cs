@@ -63,6 +63,5 @@ namespace UnityEngine
 		public bool Equals(Vector2 other) => x.Equals(other.x) && y.Equals(other.y);
 		public override bool Equals(object other) => other is Vector2 v && Equals(v);
 		public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2);
-		public override string ToString() => $"({x:F1}, {y:F1})";
 	}
 }

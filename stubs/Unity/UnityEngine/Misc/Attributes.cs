@@ -16,16 +16,12 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public readonly Type m_Type0;
-
-		public RequireComponent(Type requiredComponent) => m_Type0 = requiredComponent;
+		public RequireComponent(Type requiredComponent) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class AddComponentMenu : Attribute
 	{
-		public string componentMenu { get; }
-
-		public AddComponentMenu(string menuName) => componentMenu = menuName;
+		public AddComponentMenu(string menuName) { }
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's enums SystemLanguage, ScreenOrientation and FontStyle (Unity's members and values).
+// Stand-in for Unity's enums SystemLanguage, ScreenOrientation and FontStyle (the members the game uses).
 namespace UnityEngine
 {
 	public enum SystemLanguage
@@ -50,19 +50,13 @@ namespace UnityEngine
 
 	public enum ScreenOrientation
 	{
-		Unknown,
 		Portrait,
-		PortraitUpsideDown,
 		LandscapeLeft,
-		LandscapeRight,
 		AutoRotation,
 	}
 
 	public enum FontStyle
 	{
-		Normal,
 		Bold,
-		Italic,
-		BoldAndItalic,
 	}
 }

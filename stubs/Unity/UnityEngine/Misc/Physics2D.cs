@@ -7,11 +7,7 @@ namespace UnityEngine
 	public struct RaycastHit2D
 	{
 		public Collider2D collider { get; internal set; }
-		public Vector2 point { get; internal set; }
 		public float distance { get; internal set; }
-		public Transform transform => collider != null ? collider.transform : null;
-
-		public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
 	}
 
 	public static class Physics2D
@@ -41,7 +37,7 @@ namespace UnityEngine
 					var t0 = Math.Max(Math.Max(x0, y0), 0f);
 					var t1 = Math.Min(x1, y1);
 					if (t0 <= t1 && t0 <= distance)
-						hits.Add(new RaycastHit2D { collider = collider, point = origin + dir * t0, distance = t0 });
+						hits.Add(new RaycastHit2D { collider = collider, distance = t0 });
 				}
 			}
 			hits.Sort((a, b) => a.distance.CompareTo(b.distance));

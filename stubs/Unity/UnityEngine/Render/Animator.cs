@@ -1,12 +1,8 @@
-// Stand-in for Unity's UnityEngine.Animator (records the triggers set; plays nothing).
-using System.Collections.Generic;
-
+// Stand-in for Unity's UnityEngine.Animator (plays nothing).
 namespace UnityEngine
 {
 	public class Animator : Behaviour
 	{
-		readonly HashSet<string> _triggers = new HashSet<string>();
-
-		public void SetTrigger(string name) => _triggers.Add(name);
+		public void SetTrigger(string name) { }
 	}
 }

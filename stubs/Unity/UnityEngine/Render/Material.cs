@@ -1,9 +1,7 @@
-// Stand-in for Unity's UnityEngine.Material (keeps its texture and colour).
+// Stand-in for Unity's UnityEngine.Material (nothing is drawn).
 namespace UnityEngine
 {
 	public class Material : Object
 	{
-		public Texture mainTexture;
-		public Color color = Color.white;
 	}
 }

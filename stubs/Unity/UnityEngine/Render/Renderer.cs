@@ -1,9 +1,8 @@
-// Stand-in for Unity's UnityEngine.Renderer (draws nothing; keeps its material and sorting settings).
+// Stand-in for Unity's UnityEngine.Renderer (draws nothing; keeps its material).
 namespace UnityEngine
 {
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 		public Material material;
 	}
 }

@@ -1,20 +1,14 @@
-// Stand-in for Unity's UnityEngine.Texture2D (keeps the encoded image bytes and reads PNG sizes).
+// Stand-in for Unity's UnityEngine.Texture2D (reads PNG sizes).
 namespace UnityEngine
 {
 	public class Texture2D : Texture
 	{
 		readonly bool _mipmap;
-		byte[] _data;
-
-		public TextureFormat format { get; private set; }
-
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
 		{
 			this.width = width;
 			this.height = height;
-			this.format = format;
 			_mipmap = mipmap;
 		}
 
@@ -35,7 +29,6 @@ namespace UnityEngine
 		{
 			if (data == null || data.Length < 24 || data[0] != 0x89 || data[1] != (byte)'P' || data[2] != (byte)'N' || data[3] != (byte)'G')
 				return false;
-			_data = data;
 			width = ReadInt32BigEndian(data, 16);
 			height = ReadInt32BigEndian(data, 20);
 			return true;
@@ -47,9 +40,7 @@ namespace UnityEngine
 
 	public enum TextureFormat
 	{
-		Alpha8 = 1,
 		RGB24 = 3,
 		RGBA32 = 4,
-		ARGB32 = 5,
 	}
 }

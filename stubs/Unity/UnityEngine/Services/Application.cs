@@ -7,8 +7,6 @@ namespace UnityEngine
 {
 	public static class Application
 	{
-		public static string LastOpenedURL;
-
 		public static bool isPlaying => true;
 		public static int targetFrameRate = -1;
 		public static string version => "1.0.0";
@@ -45,11 +43,7 @@ namespace UnityEngine
 			PlayerPrefs.Save();
 		}
 
-		public static void OpenURL(string url)
-		{
-			LastOpenedURL = url;
-			Debug.Log("OpenURL: " + url);
-		}
+		public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
 
 		// Nothing is drawn here, so the screenshot is a blank (white) PNG of the screen's size.
 		public static void CaptureScreenshot(string filename)

@@ -7,13 +7,13 @@ namespace UnityEngine
 {
 	public static class Resources
 	{
-		static readonly string[] DataExtensions = { ".csv", ".txt", ".json", ".bytes", ".bin" };
+		static readonly string[] _dataExtensions = { ".csv", ".txt", ".json", ".bytes", ".bin" };
 
 		static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
 
 		static TextAsset LoadText(string path)
 		{
-			foreach (var ext in DataExtensions)
+			foreach (var ext in _dataExtensions)
 			{
 				var file = Path.Combine(Root, path + ext);
 				if (File.Exists(file))
@@ -34,7 +34,7 @@ namespace UnityEngine
 			var folder = Path.Combine(Root, path);
 			if (typeof(T).IsAssignableFrom(typeof(TextAsset)) && Directory.Exists(folder))
 				foreach (var file in Directory.GetFiles(folder))
-					if (Array.IndexOf(DataExtensions, Path.GetExtension(file)) >= 0)
+					if (Array.IndexOf(_dataExtensions, Path.GetExtension(file)) >= 0)
 						found.Add((T)(Object)new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) });
 			return found.ToArray();
 		}
@@ -43,7 +43,6 @@ namespace UnityEngine
 	public class AsyncOperation
 	{
 		public bool isDone { get; protected set; }
-		public float progress => isDone ? 1f : 0f;
 	}
 
 	public class ResourceRequest : AsyncOperation

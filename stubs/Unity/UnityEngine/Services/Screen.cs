@@ -3,25 +3,17 @@ namespace UnityEngine
 {
 	public static class Screen
 	{
-		public static int width { get; private set; } = 1080;
-		public static int height { get; private set; } = 1920;
+		public static int width => 1080;
+		public static int height => 1920;
 		public static int sleepTimeout = SleepTimeout.SystemSetting;
 		public static bool autorotateToPortrait = true;
-		public static bool autorotateToPortraitUpsideDown;
 		public static bool autorotateToLandscapeLeft;
 		public static bool autorotateToLandscapeRight;
 		public static ScreenOrientation orientation = ScreenOrientation.Portrait;
-
-		public static void SetResolution(int width, int height, bool fullscreen)
-		{
-			Screen.width = width;
-			Screen.height = height;
-		}
 	}
 
 	public static class SleepTimeout
 	{
-		public const int NeverSleep = -1;
 		public const int SystemSetting = -2;
 	}
 }

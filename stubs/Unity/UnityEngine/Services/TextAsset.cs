@@ -7,10 +7,6 @@ namespace UnityEngine
 	{
 		public byte[] bytes { get; }
 
-		public TextAsset() : this("") { }
-
-		public TextAsset(string text) => bytes = Encoding.UTF8.GetBytes(text);
-
 		internal TextAsset(byte[] bytes) => this.bytes = bytes;
 
 		public string text

@@ -12,7 +12,7 @@ namespace UnityEngine
 {
 	public class WWW : IDisposable
 	{
-		static readonly HttpClient Client = new HttpClient();
+		static readonly HttpClient _client = new HttpClient();
 
 		readonly CancellationTokenSource _cancel = new CancellationTokenSource();
 		volatile bool _isDone;
@@ -24,8 +24,6 @@ namespace UnityEngine
 		public string url { get; }
 
 		public WWW(string url) : this(url, null, null) { }
-
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
@@ -72,7 +70,7 @@ namespace UnityEngine
 		{
 			try
 			{
-				using (var response = await Client.SendAsync(request, _cancel.Token))
+				using (var response = await _client.SendAsync(request, _cancel.Token))
 				{
 					var body = await response.Content.ReadAsByteArrayAsync();
 					var headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
