@@ -42,7 +42,7 @@ namespace GameServer
         private readonly string _patchDir = Path.Combine(AppContext.BaseDirectory, "patch", "gallery");
         private readonly WebApplication _app;
 
-        public string LatestVersion { get; set; }
+        public string LatestVersion { get; set; } = DefaultLatestVersion;
         public string Url { get { return _app.Urls.First().TrimEnd('/') + "/"; } }
 
         public static void Main(string[] args)
@@ -52,13 +52,13 @@ namespace GameServer
             for (var i = 0; i < args.Length; ++i)
             {
                 int port;
-                if (args[i] == "--urls" && i + 1 < args.Length) url = args[++i];
-                else if (args[i] == "--client-version" && i + 1 < args.Length) version = args[++i];
+                if (args[i] == "--client-version" && i + 1 < args.Length) version = args[++i];
                 else if (int.TryParse(args[i], out port)) url = "http://127.0.0.1:" + port;
             }
 
-            using (var server = Start(url, version))
+            using (var server = Start(url))
             {
+                server.LatestVersion = version;
                 Console.WriteLine("game server stand-in on " + server.Url + " (SOLITAIRE_SERVER=" + server.Url
                     + ", SOLITAIRE_PATCH_URL=" + server.Url + "patch/gallery.zip)");
                 server._app.WaitForShutdown();
@@ -66,17 +66,15 @@ namespace GameServer
         }
 
         // url may use port 0 for a free port; Url then gives the bound address.
-        public static Server Start(string url, string latestVersion = DefaultLatestVersion)
+        public static Server Start(string url)
         {
-            var server = new Server(url, latestVersion);
+            var server = new Server(url);
             server._app.StartAsync().GetAwaiter().GetResult();
             return server;
         }
 
-        private Server(string url, string latestVersion)
+        private Server(string url)
         {
-            LatestVersion = latestVersion;
-
             var builder = WebApplication.CreateSlimBuilder(new WebApplicationOptions { ContentRootPath = AppContext.BaseDirectory });
             builder.WebHost.UseUrls(url);
             builder.Logging.SetMinimumLevel(LogLevel.Warning);
@@ -138,10 +136,6 @@ namespace GameServer
             Member m;
             return !string.IsNullOrEmpty(key) && dict.TryGetValue(key, out m) ? m : null;
         }
-
-        /****************************************************************/
-        /*  member                                                      */
-        /****************************************************************/
 
         private IResult Login(JsonObject body)
         {
@@ -222,10 +216,6 @@ namespace GameServer
             return Json(new { device = Show(Find(_byDevice, query["device_id"])), store = store == null ? new object[0] : new[] { Show(store) } });
         }
 
-        /****************************************************************/
-        /*  invite                                                      */
-        /****************************************************************/
-
         private IResult Generate(IQueryCollection query)
         {
             var member = Find(query["access_key"]);
@@ -294,10 +284,6 @@ namespace GameServer
 
             return Json(new { count = Math.Min(member.Friends.Count, _maxFriends) });
         }
-
-        /****************************************************************/
-        /*  patch                                                       */
-        /****************************************************************/
 
         private byte[] ZipPatch()
         {

@@ -28,7 +28,6 @@ namespace DG.Tweening
 			{
 				DOTween.Remove(tween);
 				tween.isActive = true;
-				tween.isNested = true;
 				if (tween.loops < 0)
 					tween.loops = 1;
 				if (start + tween.FullDuration > duration)
@@ -38,21 +37,21 @@ namespace DG.Tweening
 			return this;
 		}
 
-		internal Sequence Append(Tween tween)
+		public Sequence Append(Tween tween)
 		{
 			_lastAppendStart = duration;
 			return Add(duration, tween, null);
 		}
 
-		internal Sequence Join(Tween tween) => Add(_lastAppendStart, tween, null);
+		public Sequence Join(Tween tween) => Add(_lastAppendStart, tween, null);
 
-		internal Sequence AppendInterval(float interval)
+		public Sequence AppendInterval(float interval)
 		{
 			duration += interval;
 			return this;
 		}
 
-		internal Sequence AppendCallback(TweenCallback callback) => Add(duration, null, callback);
+		public Sequence AppendCallback(TweenCallback callback) => Add(duration, null, callback);
 
 		internal override void Startup()
 		{

@@ -18,7 +18,6 @@ namespace DG.Tweening
 		internal bool isIndependentUpdate;
 		internal bool isPlaying = true;
 		internal bool isActive = true;
-		internal bool isNested;
 		internal bool startupDone;
 		internal float elapsed;
 		internal TweenCallback onComplete;

@@ -1,4 +1,4 @@
-// Stand-in for DOTween's DG.Tweening.TweenSettingsExtensions and TweenExtensions (chained settings, sequence building, Play).
+// Stand-in for DOTween's DG.Tweening.TweenSettingsExtensions and TweenExtensions (chained settings and Play).
 namespace DG.Tweening
 {
 	public static class TweenSettingsExtensions
@@ -59,14 +59,6 @@ namespace DG.Tweening
 			t.onComplete = action;
 			return t;
 		}
-
-		public static Sequence Append(this Sequence s, Tween t) => s.Append(t);
-
-		public static Sequence Join(this Sequence s, Tween t) => s.Join(t);
-
-		public static Sequence AppendInterval(this Sequence s, float interval) => s.AppendInterval(interval);
-
-		public static Sequence AppendCallback(this Sequence s, TweenCallback callback) => s.AppendCallback(callback);
 	}
 
 	public static class TweenExtensions

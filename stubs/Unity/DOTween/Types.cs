@@ -3,7 +3,7 @@ namespace DG.Tweening
 {
 	public delegate void TweenCallback();
 
-	public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InCubic, OutCubic, InBack, OutBack, OutElastic, InOutFlash }
+	public enum Ease { Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InCubic, OutCubic, InBack, OutBack, OutElastic, InOutFlash }
 
 	public enum LoopType { Restart, Yoyo, Incremental }
 

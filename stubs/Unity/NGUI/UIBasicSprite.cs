@@ -7,8 +7,6 @@ public abstract class UIBasicSprite : UIWidget
     {
         Nothing,
         Horizontally,
-        Vertically,
-        Both,
     }
 
     float _fillAmount = 1f;

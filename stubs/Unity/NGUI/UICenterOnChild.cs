@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class UICenterOnChild : MonoBehaviour
 {
-    const float SpringStrength = 8f;
+    const float _springStrength = 8f;
 
     public void CenterOn(Transform target)
     {
@@ -15,6 +15,6 @@ public class UICenterOnChild : MonoBehaviour
         var center = (corners[0] + corners[2]) * 0.5f;
         var offset = panel.transform.InverseTransformPoint(target.position) - center;
         offset.z = 0f;
-        SpringPanel.Begin(panel.gameObject, panel.transform.localPosition - offset, SpringStrength);
+        SpringPanel.Begin(panel.gameObject, panel.transform.localPosition - offset, _springStrength);
     }
 }

@@ -6,8 +6,6 @@ public class UILabel : UIWidget
     public enum Effect
     {
         None,
-        Shadow,
-        Outline,
         Outline8,
     }
 
@@ -18,7 +16,6 @@ public class UILabel : UIWidget
     public Font trueTypeFont;
 
     string _text = "";
-    string _processedText;
 
     public string text
     {
@@ -26,19 +23,13 @@ public class UILabel : UIWidget
         set
         {
             _text = value ?? "";
-            _processedText = null;
             mChanged = true;
         }
     }
 
     public string processedText
     {
-        get
-        {
-            if (_processedText == null)
-                ProcessText();
-            return _processedText;
-        }
+        get { return _text; }
     }
 
     public string extraText
@@ -48,11 +39,9 @@ public class UILabel : UIWidget
 
     public void ProcessText()
     {
-        _processedText = _text;
     }
 
     public void AssumeNaturalSize()
     {
-        ProcessText();
     }
 }

@@ -1,10 +1,8 @@
-// Stand-in for NGUI's UIScrollView (drag state and momentum of a scrolled panel; no input here to drag it).
+// Stand-in for NGUI's UIScrollView (drag state of a scrolled panel; no input here to drag it).
 using UnityEngine;
 
 public class UIScrollView : MonoBehaviour
 {
-    Vector3 _momentum;
-
     bool _pressed;
 
     public bool isDragging
@@ -21,7 +19,6 @@ public class UIScrollView : MonoBehaviour
 
     public void SetCurrentMomentum(Vector2 momentum, bool pressed)
     {
-        _momentum = momentum;
         _pressed = pressed;
     }
 }

@@ -1,22 +1,8 @@
-// Stand-in for NGUI's UIToggle (a checkbox whose value changes run onChange).
+// Stand-in for NGUI's UIToggle (a checkbox's onChange list; no input here to change it).
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UIToggle : MonoBehaviour
 {
     public List<EventDelegate> onChange = new List<EventDelegate>();
-
-    bool _value;
-
-    public bool value
-    {
-        get { return _value; }
-        set
-        {
-            if (_value == value)
-                return;
-            _value = value;
-            EventDelegate.Execute(onChange);
-        }
-    }
 }

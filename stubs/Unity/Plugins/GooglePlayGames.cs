@@ -1,4 +1,4 @@
-// Stand-in for the Google Play Games plug-in (GooglePlayGames, GooglePlayGames.BasicApi): keeps the configuration, signs nobody in.
+// Stand-in for the Google Play Games plug-in (GooglePlayGames, GooglePlayGames.BasicApi): signs nobody in.
 namespace GooglePlayGames.BasicApi
 {
 	public class PlayGamesClientConfiguration
@@ -15,9 +15,8 @@ namespace GooglePlayGames
 	public class PlayGamesPlatform
 	{
 		static PlayGamesPlatform _instance;
-		static BasicApi.PlayGamesClientConfiguration _configuration;
 
-		public static void InitializeInstance(BasicApi.PlayGamesClientConfiguration configuration) => _configuration = configuration;
+		public static void InitializeInstance(BasicApi.PlayGamesClientConfiguration configuration) { }
 
 		public static PlayGamesPlatform Activate() => _instance ??= new PlayGamesPlatform();
 	}

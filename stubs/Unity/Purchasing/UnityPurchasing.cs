@@ -5,21 +5,17 @@ namespace UnityEngine.Purchasing
 {
 	public enum PurchaseFailureReason
 	{
-		PurchasingUnavailable,
-		ExistingPurchasePending,
 		ProductUnavailable,
-		SignatureInvalid,
 		UserCancelled,
 		PaymentDeclined,
-		DuplicateTransaction,
 		Unknown,
 	}
 
-	public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+	public enum InitializationFailureReason { }
 
-	public enum ProductType { Consumable, NonConsumable, Subscription }
+	public enum ProductType { Consumable }
 
-	public enum PurchaseProcessingResult { Complete, Pending }
+	public enum PurchaseProcessingResult { Complete }
 
 	public interface IPurchasingModule { }
 
@@ -52,7 +48,7 @@ namespace UnityEngine.Purchasing
 
 		public ConfigurationBuilder AddProduct(string id, ProductType type)
 		{
-			Products.Add(new ProductDefinition(id, type));
+			Products.Add(new ProductDefinition(id));
 			return this;
 		}
 	}
@@ -60,12 +56,10 @@ namespace UnityEngine.Purchasing
 	public class ProductDefinition
 	{
 		public readonly string id;
-		public readonly ProductType type;
 
-		public ProductDefinition(string id, ProductType type)
+		public ProductDefinition(string id)
 		{
 			this.id = id;
-			this.type = type;
 		}
 	}
 
