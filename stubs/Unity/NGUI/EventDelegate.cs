@@ -1,9 +1,9 @@
 // Stand-in for NGUI's EventDelegate (a callback kept in NGUI event lists such as UIToggle.onChange).
 public class EventDelegate
 {
-    public delegate void Callback();
+	public delegate void Callback();
 
-    public EventDelegate(Callback call)
-    {
-    }
+	public EventDelegate(Callback call)
+	{
+	}
 }

@@ -3,8 +3,8 @@ using UnityEngine;
 
 public static class RealTime
 {
-    public static float deltaTime
-    {
-        get { return Time.unscaledDeltaTime; }
-    }
+	public static float deltaTime
+	{
+		get { return Time.unscaledDeltaTime; }
+	}
 }

@@ -3,15 +3,15 @@ using UnityEngine;
 
 public class UI2DSprite : UIBasicSprite
 {
-    Sprite _sprite;
+	Sprite _sprite;
 
-    public Sprite sprite2D
-    {
-        get { return _sprite; }
-        set
-        {
-            _sprite = value;
-            mChanged = true;
-        }
-    }
+	public Sprite sprite2D
+	{
+		get { return _sprite; }
+		set
+		{
+			_sprite = value;
+			mChanged = true;
+		}
+	}
 }

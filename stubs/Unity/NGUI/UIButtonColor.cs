@@ -3,6 +3,6 @@ using UnityEngine;
 
 public class UIButtonColor : MonoBehaviour
 {
-    public GameObject tweenTarget;
-    public Color defaultColor = Color.white;
+	public GameObject tweenTarget;
+	public Color defaultColor = Color.white;
 }

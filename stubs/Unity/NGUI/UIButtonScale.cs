@@ -3,12 +3,12 @@ using UnityEngine;
 
 public class UIButtonScale : MonoBehaviour
 {
-    public Transform tweenTarget;
-    public Vector3 pressed = new Vector3(1.05f, 1.05f, 1.05f);
-    public float duration = 0.2f;
+	public Transform tweenTarget;
+	public Vector3 pressed = new Vector3(1.05f, 1.05f, 1.05f);
+	public float duration = 0.2f;
 
-    public void ResetScaleTo1()
-    {
-        (tweenTarget != null ? tweenTarget : transform).localScale = Vector3.one;
-    }
+	public void ResetScaleTo1()
+	{
+		(tweenTarget != null ? tweenTarget : transform).localScale = Vector3.one;
+	}
 }

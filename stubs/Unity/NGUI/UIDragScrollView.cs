@@ -3,5 +3,5 @@ using UnityEngine;
 
 public class UIDragScrollView : MonoBehaviour
 {
-    public UIScrollView scrollView;
+	public UIScrollView scrollView;
 }

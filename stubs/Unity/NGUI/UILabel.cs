@@ -3,45 +3,45 @@ using UnityEngine;
 
 public class UILabel : UIWidget
 {
-    public enum Effect
-    {
-        None,
-        Outline8,
-    }
+	public enum Effect
+	{
+		None,
+		Outline8,
+	}
 
-    public Color effectColor = Color.black;
-    public Effect effectStyle = Effect.None;
-    public int fontSize = 16;
-    public int spacingX;
-    public Font trueTypeFont;
+	public Color effectColor = Color.black;
+	public Effect effectStyle = Effect.None;
+	public int fontSize = 16;
+	public int spacingX;
+	public Font trueTypeFont;
 
-    string _text = "";
+	string _text = "";
 
-    public string text
-    {
-        get { return _text; }
-        set
-        {
-            _text = value ?? "";
-            mChanged = true;
-        }
-    }
+	public string text
+	{
+		get { return _text; }
+		set
+		{
+			_text = value ?? "";
+			mChanged = true;
+		}
+	}
 
-    public string processedText
-    {
-        get { return _text; }
-    }
+	public string processedText
+	{
+		get { return _text; }
+	}
 
-    public string extraText
-    {
-        get { return ""; }
-    }
+	public string extraText
+	{
+		get { return ""; }
+	}
 
-    public void ProcessText()
-    {
-    }
+	public void ProcessText()
+	{
+	}
 
-    public void AssumeNaturalSize()
-    {
-    }
+	public void AssumeNaturalSize()
+	{
+	}
 }

@@ -3,22 +3,22 @@ using UnityEngine;
 
 public class UIScrollView : MonoBehaviour
 {
-    bool _pressed;
+	bool _pressed;
 
-    public bool isDragging
-    {
-        get { return _pressed; }
-    }
+	public bool isDragging
+	{
+		get { return _pressed; }
+	}
 
-    public void DisableSpring()
-    {
-        var sp = GetComponent<SpringPanel>();
-        if (sp != null)
-            sp.enabled = false;
-    }
+	public void DisableSpring()
+	{
+		var sp = GetComponent<SpringPanel>();
+		if (sp != null)
+			sp.enabled = false;
+	}
 
-    public void SetCurrentMomentum(Vector2 momentum, bool pressed)
-    {
-        _pressed = pressed;
-    }
+	public void SetCurrentMomentum(Vector2 momentum, bool pressed)
+	{
+		_pressed = pressed;
+	}
 }

@@ -4,5 +4,5 @@ using UnityEngine;
 
 public class UIToggle : MonoBehaviour
 {
-    public List<EventDelegate> onChange = new List<EventDelegate>();
+	public List<EventDelegate> onChange = new List<EventDelegate>();
 }

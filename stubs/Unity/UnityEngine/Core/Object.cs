@@ -107,7 +107,7 @@ namespace UnityEngine
 					CopyFields(c, pair.Value, map);
 			var t = clone.transform;
 			t._localPosition = original.transform.position;
-			t._localRotation = original.transform.WorldRotation();
+			t._localRotation = original.transform.rotation;
 			t._localScale = original.transform._localScale;
 			Engine.Refresh(clone);
 			return clone;

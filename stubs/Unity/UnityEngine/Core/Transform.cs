@@ -44,13 +44,13 @@ namespace UnityEngine
 
 		public Quaternion rotation
 		{
-			get => WorldRotation();
-			set => _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.WorldRotation()) * value;
+			get => _parent == null ? _localRotation : _parent.rotation * _localRotation;
+			set => _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
 		}
 
 		public Vector3 eulerAngles
 		{
-			get => WorldRotation().eulerAngles;
+			get => rotation.eulerAngles;
 			set => rotation = Quaternion.Euler(value);
 		}
 
@@ -87,7 +87,7 @@ namespace UnityEngine
 					return;
 				}
 			var worldPosition = position;
-			var worldRotation = WorldRotation();
+			var worldRotation = rotation;
 			var worldScale = lossyScale;
 			SetParentRaw(parent);
 			if (worldPositionStays)
@@ -142,10 +142,8 @@ namespace UnityEngine
 
 		public void Translate(Vector3 translation)
 		{
-			position += WorldRotation() * translation;
+			position += rotation * translation;
 		}
-
-		internal Quaternion WorldRotation() => _parent == null ? _localRotation : _parent.WorldRotation() * _localRotation;
 
 		static float Div(float a, float b) => b == 0f ? 0f : a / b;
 	}

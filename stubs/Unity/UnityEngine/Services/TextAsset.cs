@@ -9,14 +9,12 @@ namespace UnityEngine
 
 		internal TextAsset(byte[] bytes) => this.bytes = bytes;
 
-		public string text
+		public string text => Decode(bytes);
+
+		internal static string Decode(byte[] b)
 		{
-			get
-			{
-				var b = bytes;
-				var start = b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF ? 3 : 0;
-				return Encoding.UTF8.GetString(b, start, b.Length - start);
-			}
+			var start = b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF ? 3 : 0;
+			return Encoding.UTF8.GetString(b, start, b.Length - start);
 		}
 
 		public override string ToString() => text;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Http;
-using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -103,15 +102,7 @@ namespace UnityEngine
 		public byte[] bytes => _isDone ? _bytes : new byte[0];
 		public Dictionary<string, string> responseHeaders => _isDone ? _responseHeaders : new Dictionary<string, string>();
 
-		public string text
-		{
-			get
-			{
-				var b = bytes;
-				var start = b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF ? 3 : 0;
-				return Encoding.UTF8.GetString(b, start, b.Length - start);
-			}
-		}
+		public string text => TextAsset.Decode(bytes);
 
 		public Texture2D texture
 		{
