@@ -11,7 +11,7 @@ namespace UnityEngine
 {
 	public static class Engine
 	{
-		public static float FrameDeltaTime = 1f / 30f;
+		const float _frameDeltaTime = 1f / 30f;
 		public static bool RealTime;
 		public static event Action AfterUpdate;
 
@@ -165,8 +165,8 @@ namespace UnityEngine
 			InFrame = true;
 			try
 			{
-				Time.unscaledDeltaTime = FrameDeltaTime;
-				Time.deltaTime = FrameDeltaTime * Time.timeScale;
+				Time.unscaledDeltaTime = _frameDeltaTime;
+				Time.deltaTime = _frameDeltaTime * Time.timeScale;
 				UnscaledNow += Time.unscaledDeltaTime;
 				Now += Time.deltaTime;
 				Time.unscaledTime = (float)UnscaledNow;
@@ -231,7 +231,7 @@ namespace UnityEngine
 			}
 			if (RealTime)
 			{
-				var rest = TimeSpan.FromSeconds(FrameDeltaTime) - watch.Elapsed;
+				var rest = TimeSpan.FromSeconds(_frameDeltaTime) - watch.Elapsed;
 				if (rest > TimeSpan.Zero)
 					Thread.Sleep(rest);
 			}
