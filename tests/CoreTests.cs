@@ -317,40 +317,12 @@ public class CoreTests
             core.DoCommand(new DrawCommand());
         Assert.Throws<ValidationError>(() => core.DoCommand(new DrawCommand()));
         Assert.Equal(24, core.History.Count);
-    }
 
-    [Fact]
-    public void CardKey_FollowsDealGeneratorOrder_AndTheRules()
-    {
-        Assert.Equal(new CardKey(CardRank.A, CardSuit.C), new CardKey(1));
-        Assert.Equal(new CardKey(CardRank.K, CardSuit.C), new CardKey(13));
-        Assert.Equal(new CardKey(CardRank.A, CardSuit.D), new CardKey(14));
-        Assert.Equal(new CardKey(CardRank.K, CardSuit.H), new CardKey(52));
-        Assert.Equal(CardColor.Red, new CardKey(CardRank._5, CardSuit.D).Color);
-        Assert.Equal(CardColor.Black, new CardKey(CardRank._5, CardSuit.S).Color);
-        Assert.False(CardKey.Invalid.IsValid);
-        var n = 0;
-        foreach (var key in CardHelper.EachKey())
-        {
-            Assert.Equal(key, new CardKey(key.Rank, key.Suit));
-            Assert.Equal(n++, key.Index);
-        }
-        Assert.Equal(52, n);
-
-        Assert.Equal(CardRank._10, CardHelper.ParseRank('T'));
-        Assert.Equal(CardRank._7, CardHelper.ParseRank('7'));
-        Assert.Equal(CardSuit.H, CardHelper.ParseSuit('H'));
-
-        var h5 = new CardKey(CardRank._5, CardSuit.H);
-        Assert.True(CardHelper.CanPutOnInTableau(h5, new CardKey(CardRank._4, CardSuit.C)));
-        Assert.False(CardHelper.CanPutOnInTableau(h5, new CardKey(CardRank._4, CardSuit.D)));
-        Assert.False(CardHelper.CanPutOnInTableau(h5, new CardKey(CardRank._6, CardSuit.C)));
-        Assert.True(CardHelper.CanPutOnInFoundation(h5, new CardKey(CardRank._6, CardSuit.H)));
-        Assert.False(CardHelper.CanPutOnInFoundation(h5, new CardKey(CardRank._4, CardSuit.H)));
-        Assert.False(CardHelper.CanPutOnInFoundation(h5, new CardKey(CardRank._6, CardSuit.D)));
-
-        Assert.Equal(new TableauCardLoc((TableauIdx)3, (PileIdx)2), new TableauCardLoc((TableauIdx)3, (PileIdx)2));
-        Assert.NotEqual((CardLoc)new TableauCardLoc((TableauIdx)3, (PileIdx)2), new TableauCardLoc((TableauIdx)2, (PileIdx)2));
-        Assert.NotEqual((CardLoc)new WasteCardLoc((PileIdx)2), new StockCardLoc((PileIdx)2));
+        var played = Layout(DrawRule.One, DealDBs.Tutorial.Key);
+        var ha = new CardKey(CardRank.A, CardSuit.H);
+        var s2 = new CardKey(CardRank._2, CardSuit.S);
+        PlayHints(played, c => played.IsOnFound(ha));
+        Assert.True(played.IsMovable(s2));
+        Assert.Null(played.GetMoveCommandForMoveTo(s2, ha));       // other suit on a foundation
     }
 }

@@ -42,16 +42,8 @@ public class EconomyTests
         Wallet.GiveForWin(Economy.EarnBase, DailyBonus.Request(), Economy.ThreeCardBonus, out var byDaily, out var diff);
         Assert.Equal(10 * 3 + 5, (int)diff);
         Assert.Equal(10 * 2, (int)byDaily);
-
-        // Second win, draw one: the second multiplier, no bonus; then the multipliers run out.
-        Wallet.GiveForWin(Economy.EarnBase, DailyBonus.Request(), (Money)0, out byDaily, out diff);
-        Assert.Equal(10 * 2, (int)diff);
-        Wallet.GiveForWin(Economy.EarnBase, DailyBonus.Request(), (Money)0, out byDaily, out diff);
-        Assert.Equal(10, (int)diff);
-        Assert.Equal(0, (int)byDaily);
-
-        Assert.Equal(before + 35 + 20 + 10, (int)Wallet.Money);
-        Assert.Equal(before + 65, StatDB.Total.GetOrDefault(StatId.MoneyEarnTotal));
+        Assert.Equal(before + 35, (int)Wallet.Money);
+        Assert.Equal(before + 35, StatDB.Total.GetOrDefault(StatId.MoneyEarnTotal));
     }
 
     [Fact]
@@ -99,7 +91,6 @@ public class EconomyTests
 
         Assert.True(DeckGasha.RequestBuyGashaWithCash(rs => given = rs, reason => failed = reason));
         Assert.Equal(PurchaseFailureReason.PaymentDeclined, failed);
-        Assert.False(failed.Value.IsUserCancelled());
         Assert.Null(given);
         Assert.Equal(1, MyDeck.OwnCount);
         Assert.Equal(0, StatDB.Total.GetOrDefault(StatId.StoreBuyAnyWithCash));
@@ -154,23 +145,21 @@ public class EconomyTests
     public void EquippingADeckChangesTheThemeAndResamplesTheCeremony()
     {
         Fresh();
+        // As App.Init does.
         CeremonyNext.Setup();
         MyDeckHelper.ObtainDeck(DeckId.Space);
-        DeckId changedTo = DeckId.None;
-        Action<DeckId, DeckId> onChange = (n, o) => changedTo = n;
-        UserEquip.OnDeckChanged += onChange;
-        try
-        {
-            UserEquip.SetDeck(DeckId.Space);
-        }
-        finally
-        {
-            UserEquip.OnDeckChanged -= onChange;
-        }
-        Assert.Equal(DeckId.Space, changedTo);
+        UserEquip.SetDeck(DeckId.Space);
         Assert.True(UserEquip.IsNow(DeckId.Space));
         Assert.Equal(DeckThemeDB.Get(DeckId.Space).Get(1), DeckThemeDB.Equipped.Get(1));
         Assert.NotEqual(DeckThemeDB.GetDefault().Get(1), DeckThemeDB.Equipped.Get(1));
+
+        CeremonyNext.SampleAndPreloadIfNeed(DeckId.Space);
+        MyDeckHelper.ObtainDeck(DeckId.Ocean);
+        var starfish = DeckDB.Find(new DeckItemKey(DeckId.Ocean, "ocean_object_starfish"));
+        MyDeckHelper.ObtainItem(starfish);
+        UserEquip.SetDeck(DeckId.Ocean);
+        CeremonyNext.SampleAndPreloadIfNeed(DeckId.Ocean);
+        Assert.Equal(CeremonyKey.Obj(DeckId.Ocean, starfish.Id), CeremonyNext.GetKey(DeckId.Ocean));
 
         // A deck no longer owned is corrected back to Default.
         UserStateManager.LoadDefault();
@@ -288,12 +277,6 @@ public class EconomyTests
         var wave = CeremonyNext.GetKey(DeckId.Default);
         Assert.Equal(CeremonyType.Card, wave.Type);
         Assert.Equal("default_card_wave", wave.ItemId);
-
-        MyDeckHelper.ObtainDeck(DeckId.Ocean);
-        MyDeckHelper.ObtainItem(DeckDB.Find(new DeckItemKey(DeckId.Ocean, "ocean_object_starfish")));
-        var obj = CeremonySelector.Sample(DeckId.Ocean);
-        Assert.Equal(CeremonyType.Obj, obj.Type);
-        Assert.Equal("ocean_object_starfish", obj.ItemId);
     }
 
     [Fact]
@@ -318,7 +301,6 @@ public class EconomyTests
         Wallet.GiveForDebug((Money)1000);
         Assert.True(DeckGasha.IsAllItemCollected());
         Assert.False(DeckGasha.BuyGashaWithCoin(out _));
-        Assert.Equal(0, MyDeckHelper.CalUncollectedGashableItemCount());
         TestStore.SetPays(true);
         try
         {

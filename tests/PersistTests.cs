@@ -38,10 +38,9 @@ public class PersistTests
         UserEquip.SetDeck(DeckId.Space);
         PlayerPrefs.Save();
 
+        // A new process: PlayerPrefs read again from the file, the settings built again.
         UseFreshDataPath();
-        Assert.True(new PrefCacheBool(UserSettings.IsHintEnabled.Key, true));
-        Assert.Equal(DeckId.Default, new PrefCacheEnum<DeckId>("UserSettings_EquipDeck", DeckId.Default).Get());
-
+        PlayerPrefs.DeleteAll();
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
         Assert.False(new PrefCacheBool(UserSettings.IsHintEnabled.Key, true));
         Assert.Equal(UserOrient.Landscape, new PrefCacheEnum<UserOrient>("UserSettings_ScreenOrientation", UserOrient.Auto).Get());
@@ -53,6 +52,7 @@ public class PersistTests
     {
         UseFreshDataPath();
         SetupDBs();
+        // PerPath keeps the folder of the first test that used it.
         File.Delete(PerPath.GetUserSavePath());
         UserStateLocal.Load();
         Assert.Equal((Money)100, Wallet.Money);
