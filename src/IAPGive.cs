@@ -37,6 +37,7 @@ public static class IAPGive
 		var pieces = MyGallery.SetCompleteFrame( key );
 		GalleryShop.TryMarkNextUnlock( key );
 		UserStateRemote.SetNeedUpdate();
+		AchievementProcessor.AfterGalleryBuyPuzzle();
 		AfterGive();
 		return pieces;
 	}

@@ -241,7 +241,7 @@ public class EconomyTests
     }
 
     [Fact]
-    public void GalleryPiecesBoughtWithCoinsCompleteAFrame()
+    public void GalleryFrameCompletedWithCoinsOrCashCompletesTheAchievement()
     {
         Fresh();
         var key = new GalleryFrameKey(DeckId.Penguin, 0);
@@ -262,6 +262,25 @@ public class EconomyTests
 
         // A locked frame cannot be bought.
         Assert.Null(GalleryShop.TryBuyPuzzle(new GalleryFrameKey(DeckId.Penguin, 2)));
+
+        // Completed with cash, as GalleryShop.TryBuyCompleteFrameWithUI grants it once paid.
+        Fresh();
+        int[] given = null;
+        try
+        {
+            TestStore.SetPays(true);
+            Assert.True(IAP.Inst.RequestPurchase("frame.complete", key.Serialize(), new IAPEventHandler
+            {
+                OnSuccess = () => given = IAPGive.GiveGalleryFrame(key),
+            }).IsOk());
+        }
+        finally
+        {
+            TestStore.SetPays(false);
+        }
+        Assert.Equal(9, given.Length);
+        Assert.True(MyGallery.IsCompleted(key));
+        Assert.Null(AchievementUserState.FindOnProgressForGroup("MemoryPieces"));
     }
 
     [Fact]

@@ -61,17 +61,11 @@ namespace DG.Tweening
 				endValue, duration, q => q.eulerAngles, (a, b, p) =>
 				{
 					if (mode == RotateMode.Fast)
-						b = new Vector3(a.x + DeltaAngle(a.x, b.x), a.y + DeltaAngle(a.y, b.y), a.z + DeltaAngle(a.z, b.z));
+						b = new Vector3(a.x + Mathf.DeltaAngle(a.x, b.x), a.y + Mathf.DeltaAngle(a.y, b.y), a.z + Mathf.DeltaAngle(a.z, b.z));
 					return Quaternion.Euler(Plugs.Lerp(a, b, p));
 				}, Plugs.Add);
 			tween.isRelative = mode == RotateMode.LocalAxisAdd;
 			return On(tween, target);
-		}
-
-		static float DeltaAngle(float from, float to)
-		{
-			var d = (to - from) % 360f;
-			return d > 180f ? d - 360f : d < -180f ? d + 360f : d;
 		}
 
 		public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1)

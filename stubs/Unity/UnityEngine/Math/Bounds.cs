@@ -14,23 +14,11 @@ namespace UnityEngine
 			extents = size * 0.5f;
 		}
 
-		public Vector3 size
-		{
-			get => extents * 2f;
-			set => extents = value * 0.5f;
-		}
+		public Vector3 size => extents * 2f;
 
-		public Vector3 min
-		{
-			get => center - extents;
-			set => SetMinMax(value, max);
-		}
+		public Vector3 min => center - extents;
 
-		public Vector3 max
-		{
-			get => center + extents;
-			set => SetMinMax(min, value);
-		}
+		public Vector3 max => center + extents;
 
 		public void SetMinMax(Vector3 min, Vector3 max)
 		{

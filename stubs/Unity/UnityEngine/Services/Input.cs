@@ -18,8 +18,8 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public Vector2 position { get; set; }
-		public TouchPhase phase { get; set; }
+		public Vector2 position { get; }
+		public TouchPhase phase { get; }
 	}
 
 	public enum TouchPhase
