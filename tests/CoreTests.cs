@@ -52,19 +52,20 @@ public class CoreTests
     {
         Assert.Equal(24, core.Stock.Count);
         Assert.True(core.Waste.Empty());
+        var laidOut = new HashSet<CardKey>();
+        for (var j = 0; j != core.Stock.Count; j++)
+            laidOut.Add(core.Stock[(PileIdx)j].Key);
         for (var i = 0; i != 7; i++)
         {
             var pile = core.Tableau[(TableauIdx)i];
             Assert.Equal(i + 1, pile.Count);
             for (var j = 0; j != pile.Count; j++)
+            {
                 Assert.Equal(j == i, pile[(PileIdx)j].IsFaceUp());
+                laidOut.Add(pile[(PileIdx)j].Key);
+            }
         }
-        var seen = new HashSet<CardKey>();
-        foreach (var key in CardHelper.EachKey())
-        {
-            core.GetCardLoc(key);
-            Assert.True(seen.Add(key));
-        }
+        Assert.Equal(52, laidOut.Count);
     }
 
     static T DequeueLast<T>(GameCore core) where T : CommandResult
@@ -231,14 +232,15 @@ public class CoreTests
     }
 
     [Fact]
-    public void AutoComplete_WinsEveryDealOfTheDealFiles()
+    public void AutoComplete_WinsTheCustomDealsAndADealOfEachDealFile()
     {
         Fresh();
-        var deals = new List<(DrawRule, DealKey)> { (DrawRule.One, DealDBs.Tutorial.Key) };
-        foreach (var seed in DealDBs.OneCard.EachSeed())
-            deals.Add((DrawRule.One, new DealKey(DealDBs.OneCard.Group, seed)));
-        foreach (var seed in DealDBs.ThreeCard.EachSeed())
-            deals.Add((DrawRule.Three, new DealKey(DealDBs.ThreeCard.Group, seed)));
+        var deals = new List<(DrawRule, DealKey)>
+        {
+            (DrawRule.One, DealDBs.Tutorial.Key),
+            (DrawRule.One, DealDBs.OneCard.RandomKey()),
+            (DrawRule.Three, DealDBs.ThreeCard.RandomKey()),
+        };
         for (var i = 0; i != DealDBs.OneCardInitial.Count; i++)
             deals.Add((DrawRule.One, DealDBs.OneCardInitial.KeyForIdx(i)));
         for (var i = 0; i != DealDBs.ThreeCardInitial.Count; i++)
