@@ -238,8 +238,8 @@ public class CoreTests
         var deals = new List<(DrawRule, DealKey)>
         {
             (DrawRule.One, DealDBs.Tutorial.Key),
-            (DrawRule.One, DealDBs.OneCard.RandomKey()),
-            (DrawRule.Three, DealDBs.ThreeCard.RandomKey()),
+            (DrawRule.One, FirstSeedKey(DealDBs.OneCard)),
+            (DrawRule.Three, FirstSeedKey(DealDBs.ThreeCard)),
         };
         for (var i = 0; i != DealDBs.OneCardInitial.Count; i++)
             deals.Add((DrawRule.One, DealDBs.OneCardInitial.KeyForIdx(i)));
