@@ -248,6 +248,7 @@ namespace Solitaire
 
 			var escape = false;
 			var result = new string[numOfCol];
+			_sb.Length = 0;
 
 			while (i < length)
 			{

@@ -55,7 +55,7 @@ namespace Solitaire {
 
 		public static void Shuffle<T>(this T[] thiz) {
 			for(int i = thiz.Length-1 ; i > 0 ; i--) {
-				int ri = UnityEngine.Random.Range(0, thiz.Length);
+				int ri = UnityEngine.Random.Range(0, i + 1);
 				T v = thiz[i];
 				thiz[i] = thiz[ri];
 				thiz[ri] = v;
@@ -205,7 +205,7 @@ namespace Solitaire {
 			foreach(var item in thiz) {
 				ret += item.ToString() + delim;
 			}
-			return ret;
+			return ret.Substring(0, Math.Max(0, ret.Length - delim.Length));
 		}
 		public static string ConcatAsString<T>(this IEnumerable<T> thiz,
 												Action<System.Text.StringBuilder, T> build) {

@@ -13,11 +13,11 @@ public static class DailyBonus {
   }
 
   public static SerDe Serialize() {
-    return new SerDe(){LastRequestDate = _lastRequestDate == null ? null : System.Convert.ToString(_lastRequestDate.Value), TodayRequest = _todayRequest};
+    return new SerDe(){LastRequestDate = _lastRequestDate == null ? null : System.Convert.ToString(_lastRequestDate.Value, System.Globalization.CultureInfo.InvariantCulture), TodayRequest = _todayRequest};
   }
 
   public static void Load(SerDe serDe) {
-    _lastRequestDate = serDe.LastRequestDate != null ? System.Convert.ToDateTime(serDe.LastRequestDate) : (System.DateTime?)null;
+    _lastRequestDate = serDe.LastRequestDate != null ? System.Convert.ToDateTime(serDe.LastRequestDate, System.Globalization.CultureInfo.InvariantCulture) : (System.DateTime?)null;
     _todayRequest = serDe.TodayRequest;
   }
 

@@ -44,7 +44,7 @@ public static class DeckGashaInitial
 			var totalGroup = lastRow.GetInt(Col.Group);
 			
 			//random pick one group
-            _group.Set( UnityEngine.Random.Range(0,totalGroup) );
+            _group.Set( UnityEngine.Random.Range(0,totalGroup + 1) );
 		}
 
 		for(int i=0; i < gridCSV.Count; ++i)

@@ -45,7 +45,7 @@ public static class DeckThemeDB
 		if (!_lastThemeId.Take(deckId)) { return _lastTheme; }
 		
 		if (!_dict.TryGetValue(deckId, out _lastTheme)) {
-			_lastTheme = _dict[DeckId.Default];
+			_lastTheme = _default;
 		}
 		return _lastTheme;
 	}

@@ -16,7 +16,7 @@ namespace Solitaire
         public static readonly string UnzipDir;
 
         private static string _downloadUrl
-            => Environment.GetEnvironmentVariable("SOLITAIRE_PATCH_URL") ?? "http://cardgame.example/patch/gallery.zip";
+            => Environment.GetEnvironmentVariable("SOLITAIRE_PATCH_URL") ?? "https://cardgame.example/patch/gallery.zip";
 
         static GalleryPatch()
         {

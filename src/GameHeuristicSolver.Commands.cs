@@ -437,12 +437,15 @@ namespace Solitaire
                 {
                     if (loc.TableauIdx == tup.TableauIdx)
                         continue;
+                    if (tup.PileIdx.IsOnBase())
+                        continue;
 
                     if (CardHelper.CanPutOnInTableau(topCardOfFound.Key, tup.Card))
                     {
                         var ev = _gc.NewMoveCommand(topCardOfFound, loc);
                         if (ev != null)
                             yield return ev;
+                        break;
                     }
                 }
             }

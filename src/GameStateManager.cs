@@ -117,7 +117,7 @@ namespace Solitaire
 
         public void Resume()
         {
-            if (_prevState == GameState.Pause)
+            if (IsNot(GameState.Pause))
             {
                 Debug.LogError("prev state should be Pause");
                 return;

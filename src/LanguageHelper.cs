@@ -14,7 +14,7 @@ public static class LanguageHelper
             case SystemLanguage.Basque:
                 return "EU";
             case SystemLanguage.Belarusian:
-                return "BY";
+                return "BE";
             case SystemLanguage.Bulgarian:
                 return "BG";
             case SystemLanguage.Catalan:

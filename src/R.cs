@@ -233,8 +233,9 @@ namespace Solitaire {
 				/// </summary>
 				public T LoadBalance<T>() where T : class {
 					if (_balanceLoaded) return _balanceCache as T;
-					_balanceLoaded = true;
 					var asset = _deck.Load<TextAsset>("Balance", ".json", "");
+					if (asset == null) return null;
+					_balanceLoaded = true;
 					var json = asset.text;
 					var r = JsonUtility.FromJson<T>(json);
 					_balanceCache = r;

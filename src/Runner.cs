@@ -10,8 +10,9 @@ namespace Solitaire
 
         void Update()
         {
-            DelayedCall.CheckAndCall();
+            var delayedCall = DelayedCall;
             DelayedCall = null;
+            delayedCall.CheckAndCall();
         }
 
 

@@ -38,6 +38,7 @@ namespace Solitaire
 			do {} while (!www.isDone);
 
 			var tex = www.texture;
+			www.Dispose();
 			if (tex == null)
 			{
 				return;

@@ -19,7 +19,7 @@ namespace Solitaire
             string status, JObject local, LoginResponse.AllMember remotes, ContinueLoginConflictWithChoice continueWithChoice);
         public static ResolveLoginConflict PleaseResolveLoginConflict;
 
-        public delegate void ContinueUpdateConflictWithChoice(bool useRemote);
+        public delegate void ContinueUpdateConflictWithChoice(bool useLocal);
         public delegate void ResolveUpdateConflict(JObject local, SaveData remote, ContinueUpdateConflictWithChoice continueWithChoice);
         public static ResolveUpdateConflict PleaseResolveUpdateConflict;
 

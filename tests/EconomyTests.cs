@@ -160,6 +160,9 @@ public class EconomyTests
         UserEquip.SetDeck(DeckId.Ocean);
         CeremonyNext.SampleAndPreloadIfNeed(DeckId.Ocean);
         Assert.Equal(CeremonyKey.Obj(DeckId.Ocean, starfish.Id), CeremonyNext.GetKey(DeckId.Ocean));
+        // Only Penguin's mod has balance data.
+        Assert.NotNull(R.DeckLoad.InGame(DeckId.Penguin).LoadBalance<GameModPenguinBalance>());
+        Assert.Null(R.DeckLoad.InGame(DeckId.Ocean).LoadBalance<GameModPenguinBalance>());
 
         // A deck no longer owned is corrected back to Default.
         UserStateManager.LoadDefault();
@@ -281,6 +284,18 @@ public class EconomyTests
         Assert.Equal(9, given.Length);
         Assert.True(MyGallery.IsCompleted(key));
         Assert.Null(AchievementUserState.FindOnProgressForGroup("MemoryPieces"));
+
+        // The completed frame's pieces are shuffled for its animation: every order as likely.
+        var orders = new Dictionary<string, int>();
+        for (int i = 0; i < 60000; i++)
+        {
+            var three = new[] { 0, 1, 2 };
+            three.Shuffle();
+            var order = string.Join("", three);
+            orders[order] = orders.GetValueOrDefault(order) + 1;
+        }
+        Assert.Equal(6, orders.Count);
+        Assert.All(orders.Values, n => Assert.InRange(n, 9500, 10500));
     }
 
     [Fact]

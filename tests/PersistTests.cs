@@ -116,11 +116,26 @@ public class PersistTests
         Assert.Equal(1, DailyBonus.Request());
 
         var yesterday = DailyBonus.Serialize();
-        yesterday.LastRequestDate = Convert.ToString(TimeHelper.NowJustDate().AddDays(-1));
+        yesterday.LastRequestDate = Convert.ToString(TimeHelper.NowJustDate().AddDays(-1), CultureInfo.InvariantCulture);
         DailyBonus.Load(yesterday);
         Assert.Equal(1, DailyBonus.CalTodayRequest());
         Assert.Equal(Economy.GetDailyBonusMultiplier(0), DailyBonus.Request());
         Assert.Equal(Economy.GetDailyBonusMultiplier(1), DailyBonus.Request());
+
+        // Saved under one culture, loaded under another.
+        var culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+            var today = DailyBonus.Serialize();
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            DailyBonus.Load(today);
+            Assert.Equal(2, DailyBonus.CalTodayRequest());
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]

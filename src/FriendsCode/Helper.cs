@@ -135,6 +135,7 @@ namespace Solitaire.FriendsCode
             if (!ok)
             {
                 LoadingPanel.Close();
+                OpenChestMain.CleanUpPreparationForSceneLoad();
                 return;
             }
         }

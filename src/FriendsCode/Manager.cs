@@ -121,6 +121,10 @@ namespace Solitaire.FriendsCode
             {
                 _isRequestingGenerate = true;
             }
+            else
+            {
+                _generateCallback -= callback;
+            }
 
             return ok;
         }

@@ -13,6 +13,11 @@ namespace Solitaire.ServerApi
 
 		private static bool IsSecondGreaterThan(string first, string second)
 		{
+			System.Version firstVersion, secondVersion;
+			if (System.Version.TryParse (first, out firstVersion) && System.Version.TryParse (second, out secondVersion))
+			{
+				return firstVersion < secondVersion;
+			}
 			var result = string.Compare (first, second, StringComparison.Ordinal);
 			return result < 0;
 		}
