@@ -112,8 +112,9 @@ public class CardGO : MonoBehaviour {
 	}
 
 	public void FadeOut (float duration, Action callback) {
-		EachSpriteToFade().Do(r => r.DOFade(0f, duration));
-		callback.CheckAndCall();
+		Tween fade = null;
+		EachSpriteToFade().Do(r => fade = r.DOFade(0f, duration));
+		fade.OnComplete(() => callback.CheckAndCall());
 	}
 
 	IEnumerable<SpriteRenderer> EachSpriteToFade () {

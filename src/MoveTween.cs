@@ -16,8 +16,11 @@ public class MoveTween : MonoBehaviour {
 
 	public static void Play (CardGO card, Vector3 targetPos, float duration = 0.2f, bool isTopZLevel = true, Action callback = null) {
 		card.ShakeTween.enabled = false;
-		if (card.transform.position.Equals(targetPos))
+		if (card.transform.position.Equals(targetPos)) {
+			card.MoveTween.enabled = false;
+			callback.CheckAndCall();
 			return;
+		}
 
 		var tween = card.MoveTween;
 		tween._targetPos = targetPos;

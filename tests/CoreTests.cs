@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using Solitaire;
+using UnityEngine;
 using Xunit;
 
 public class CoreTests
@@ -326,5 +328,41 @@ public class CoreTests
         PlayHints(played, c => played.IsOnFound(ha));
         Assert.True(played.IsMovable(s2));
         Assert.Null(played.GetMoveCommandForMoveTo(s2, ha));       // other suit on a foundation
+    }
+
+    // A card as its prefab holds it: the sprites it fades and its tweens (the prefab is not here).
+    static CardGO NewCardGO()
+    {
+        var card = new GameObject("card").AddComponent<CardGO>();
+        foreach (var name in new[] { "Front", "Back", "RankRenderer", "SuitRenderer", "SmallSuitRenderer", "TopShadow", "LeftShadow" })
+            typeof(CardGO).GetField(name).SetValue(card, new GameObject(name).AddComponent<SpriteRenderer>());
+        var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+        typeof(CardGO).GetField("_moveTween", flags).SetValue(card, card.gameObject.AddComponent<MoveTween>());
+        typeof(CardGO).GetField("_shakeTween", flags).SetValue(card, card.gameObject.AddComponent<ShakeTween>());
+        card.MoveTween.enabled = card.ShakeTween.enabled = false;
+        return card;
+    }
+
+    [Fact]
+    public void CardTweens_FadeOutCallsBackWhenFaded_MoveToWhereTheCardIsStopsAndCallsBack()
+    {
+        Engine.Reset();
+        var card = NewCardGO();
+        var faded = false;
+        card.FadeOut(0.5f, () => faded = true);
+        Assert.False(faded);
+        Engine.RunFor(0.6f);
+        Assert.True(faded);
+        Assert.Equal(0f, card.Front.color.a);
+
+        MoveTween.Play(card, new Vector3(5, 0, 0));
+        Engine.Step();
+        var at = card.transform.position;
+        var called = false;
+        MoveTween.Play(card, at, 0.2f, true, () => called = true);
+        Assert.True(called);
+        Assert.False(card.IsMoving);
+        Engine.RunFor(0.3f);
+        Assert.Equal(at, card.transform.position);
     }
 }
