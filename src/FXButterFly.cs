@@ -51,7 +51,7 @@ public class FXButterfly : MonoBehaviour {
       transform.SetLocalAngle(movement.EularAngleAsDeg());
     }
 
-    ShadowClip.transform.SetLocalScaleY(0f);
+    if(ShadowClip != null) { ShadowClip.transform.SetLocalScaleY(0f); }
     SetClipSequence("fly");
   }
 
@@ -101,7 +101,7 @@ public class FXButterfly : MonoBehaviour {
 
   void Sit() {
     _state = State.Sitting;
-    ShadowClip.transform.SetLocalScaleY(1);
+    if(ShadowClip != null) { ShadowClip.transform.SetLocalScaleY(1); }
     SetClipSequence("sit");
     OnSit.CheckAndCall();
   }

@@ -116,6 +116,7 @@ namespace Solitaire
         void OnJustWin()
         {
             _life = -1; // trigger destroy
+            Destroy(gameObject, 4);
         }
     }
 }

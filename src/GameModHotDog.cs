@@ -127,6 +127,8 @@ namespace Solitaire
         {
             base.OnScreenRotated(aspect);
             StopAllCoroutines();
+            _isFlyingTomato = false;
+            _isFlyingVictim = false;
             Init();
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using GAF.Core;
 using Solitaire;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -140,5 +141,44 @@ public class SceneTests
         Assert.True(SceneLoader.IsGameScene());
         Assert.False(AchievementUserState.IsOnProgress(key));
         Assert.Null(AchievementUserState.FindOnProgressForGroup("Attendance"));
+    }
+
+    // The game scene's table effects, on objects set up as their prefabs would be (the prefabs are not here).
+    [Fact]
+    public void GameSceneEffectsRunToTheirEnd()
+    {
+        Fresh();
+        var butterfly = new GameObject("Butterfly").AddComponent<FXButterfly>();
+        butterfly.Clip = Child<GAFBakedMovieClip>(butterfly.gameObject);
+        var sat = false;
+        butterfly.OnSit = () => sat = true;
+        butterfly.HeadTo(new Vector2(0.2f, 0f), false, true);      // no shadow clip
+        Assert.True(Engine.RunUntil(() => sat, 1f));
+
+        var rocket = new GameObject("Rocket").AddComponent<FXDeckSpaceRocket>();
+        Engine.Step();
+        GameBroadcast.OnJustWin.CheckAndCall();
+        Engine.RunFor(4.1f);
+        Assert.True(rocket == null);
+
+        var game = new GameObject("Game");
+        game.SetActive(false);
+        var gm = game.AddComponent<GameManager>();
+        typeof(GameManager).GetProperty("CeremonyManager").SetValue(gm, new CeremonyManager(gm));
+        typeof(GameManager).GetProperty("Core").SetValue(gm, new GameCore(DrawRule.One));
+        MyDeckHelper.ObtainDeckIfNotHas(DeckId.HotDog);
+        MyDeckHelper.ObtainItem(DeckDB.Find(new DeckItemKey(DeckId.HotDog, "hotdog_effect_shoot")));
+        var hotDog = new GameObject("HotDog").AddComponent<GameModHotDog>();
+        var victimPrefab = new GameObject("Victim");
+        victimPrefab.SetActive(false);
+        hotDog.PrefabVictim = victimPrefab.AddComponent<GAFBakedMovieClip>();
+        hotDog.Install(gm, new GameObject("Volatile").transform);
+        var victim = typeof(GameModHotDog).GetField("_victim", BindingFlags.Instance | BindingFlags.NonPublic);
+        Func<bool> flies = () => victim.GetValue(hotDog) is GAFBakedMovieClip clip && clip != null && clip.gameObject.activeSelf;
+        Assert.True(Engine.RunUntil(flies, 21f));
+        hotDog.OnScreenRotated(ScreenAspect.Wide);                  // mid-flight
+        Engine.Step();
+        Assert.False(flies());
+        Assert.True(Engine.RunUntil(flies, 21f));
     }
 }
