@@ -91,6 +91,7 @@ namespace Solitaire
 
 			yield return new WaitForSeconds(4.5f);
 			TweenForResult();
+			_fpsSmooth.Off();
 		}
 
 		public void TweenForResult()
