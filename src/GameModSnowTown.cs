@@ -220,7 +220,7 @@ namespace Solitaire
         bool LoopTouch(GAFInternal.Core.GAFBaseClip clip, float halfWidth, ref bool isPlaying)
         {
             if (isPlaying) return false;
-            if (GameCamerasHelper.HasWorldTouchInsideSquare(clip.transform, 1, 0, 0))
+            if (GameCamerasHelper.HasWorldTouchInsideSquare(clip.transform, halfWidth, 0, 0))
             {
                 var mc = clip.ToMovie();
                 if (mc.GetCurrentSequenceName() != "tap") // 「もぎゅっ」が続けて再生されるのを防ぐ
