@@ -389,7 +389,7 @@ namespace Solitaire
                 _sprayPosZ = _sprayZLevel;
             }
 
-            if (_sprayParent.childCount > _sprayMaxCount)
+            if (_sprayParent.childCount >= _sprayMaxCount)
             {
                 return;
             }

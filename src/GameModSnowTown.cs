@@ -280,7 +280,7 @@ namespace Solitaire
         void PlaySnowball(Vector2 touchPos)
         {
             if (_snowballParent.childCount == 0) _snowballPosZ = _snowballZLevel;
-            else if (_snowballParent.childCount > _snowballMaxCount) return;
+            else if (_snowballParent.childCount >= _snowballMaxCount) return;
 
             // 投げすぎしても重さは変わらない
             SoundPlayer.PlaySE(_seSnowball, 0.4f);
