@@ -406,7 +406,7 @@ namespace Solitaire
 
         private bool CheckTouchVictim(Vector2 touchPos)
         {
-            if (_victim == null)
+            if (_victim == null || _isVictimShooted || !_victim.IsGOActiveSelf())
             {
                 return false;
             }
@@ -445,7 +445,7 @@ namespace Solitaire
 
             _isFlyingVictim = false;
 
-            Destroy(shoot);
+            Destroy(shoot.gameObject);
         }
 
         #endregion
