@@ -151,7 +151,7 @@ namespace Solitaire
             {
                 pivot -= nw.Weight;
 
-                if (pivot <= 0)
+                if (pivot < 0)
                     return nw.Name;
             }
 
