@@ -127,6 +127,8 @@ namespace Solitaire
         {
             base.OnScreenRotated(aspect);
             StopAllCoroutines();
+            _isFlyingTomato = false;
+            _isFlyingVictim = false;
             Init();
         }
 
@@ -387,7 +389,7 @@ namespace Solitaire
                 _sprayPosZ = _sprayZLevel;
             }
 
-            if (_sprayParent.childCount > _sprayMaxCount)
+            if (_sprayParent.childCount >= _sprayMaxCount)
             {
                 return;
             }
@@ -404,7 +406,7 @@ namespace Solitaire
 
         private bool CheckTouchVictim(Vector2 touchPos)
         {
-            if (_victim == null)
+            if (_victim == null || _isVictimShooted || !_victim.IsGOActiveSelf())
             {
                 return false;
             }
@@ -443,7 +445,7 @@ namespace Solitaire
 
             _isFlyingVictim = false;
 
-            Destroy(shoot);
+            Destroy(shoot.gameObject);
         }
 
         #endregion

@@ -220,7 +220,7 @@ namespace Solitaire
         bool LoopTouch(GAFInternal.Core.GAFBaseClip clip, float halfWidth, ref bool isPlaying)
         {
             if (isPlaying) return false;
-            if (GameCamerasHelper.HasWorldTouchInsideSquare(clip.transform, 1, 0, 0))
+            if (GameCamerasHelper.HasWorldTouchInsideSquare(clip.transform, halfWidth, 0, 0))
             {
                 var mc = clip.ToMovie();
                 if (mc.GetCurrentSequenceName() != "tap") // 「もぎゅっ」が続けて再生されるのを防ぐ
@@ -280,7 +280,7 @@ namespace Solitaire
         void PlaySnowball(Vector2 touchPos)
         {
             if (_snowballParent.childCount == 0) _snowballPosZ = _snowballZLevel;
-            else if (_snowballParent.childCount > _snowballMaxCount) return;
+            else if (_snowballParent.childCount >= _snowballMaxCount) return;
 
             // 投げすぎしても重さは変わらない
             SoundPlayer.PlaySE(_seSnowball, 0.4f);
