@@ -43,6 +43,8 @@ namespace Solitaire
 
             // reward
             Reward.SetGOActive(true);
+            Reward.transform.DOKill(false);
+            Reward.transform.SetLocalPosX(0f);
             Reward.Prepare(result.Money);
 
             // show next or play buttons

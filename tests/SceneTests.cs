@@ -7,7 +7,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Moving between scenes through SceneLoader and the stand-in SceneManager: what each scene is given to show.
+// Moving between scenes through SceneLoader and the stand-in SceneManager: what each scene is given to show;
+// then the screens' own parts (result, HUD, effects, layout helpers) as the frame loop plays them.
 public class SceneTests
 {
     static bool _subscribed;
@@ -40,6 +41,33 @@ public class SceneTests
     static void Click(Component button)
     {
         UIEventListener.Get(button.gameObject).OnClick();
+    }
+
+    // T as its prefab would hold it, inactive: each public field of a component or GameObject type a child of its own
+    // (a widget, a panel for a Transform), and the game's own components filled likewise.
+    static T Prefab<T>() where T : Component
+    {
+        var go = new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        return (T)Fill(go, typeof(T));
+    }
+
+    static object Fill(GameObject go, Type type)
+    {
+        if (type == typeof(GameObject))
+            return go;
+        if (!typeof(UIRect).IsAssignableFrom(type))
+            go.AddComponent(type == typeof(Transform) ? typeof(UIPanel) : typeof(UIWidget));
+        var c = type == typeof(Transform) ? go.transform : go.AddComponent(type);
+        if (type.Assembly == typeof(ResultContent).Assembly)
+            foreach (var f in type.GetFields(BindingFlags.Public | BindingFlags.Instance))
+                if (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))
+                {
+                    var child = new GameObject(f.Name);
+                    child.transform.SetParent(go.transform, false);
+                    f.SetValue(c, Fill(child, f.FieldType));
+                }
+        return c;
     }
 
     // The OpenChest scene's OK button (the scene's art is not here, so its handler is reached directly).
@@ -140,5 +168,27 @@ public class SceneTests
         Assert.True(SceneLoader.IsGameScene());
         Assert.False(AchievementUserState.IsOnProgress(key));
         Assert.Null(AchievementUserState.FindOnProgressForGroup("Attendance"));
+    }
+
+    [Fact]
+    public void ResultScreenReusedAfterNextShowsTheRewardAgain()
+    {
+        Fresh();
+        var content = Prefab<ResultContent>();
+        content.SetGOActive(true);
+        var result = new GameResult { Money = new GameMoneyResult { EarnBase = (Money)10, DailyBonusMultiplier = 1 } };
+        content.PrepareIntro(result, true);
+        Engine.Step();
+        Click(content.NextButtons.Next);
+        Engine.RunFor(1f);
+        Assert.False(content.Reward.IsGOActiveSelf());
+
+        // Pushed to the pool, then pulled for the next win (HUDManager.ShowResultLayer).
+        content.SetGOActive(false);
+        content.SetGOActive(true);
+        content.PrepareIntro(result, true);
+        Engine.RunFor(1f);
+        Assert.True(content.Reward.IsGOActiveSelf());
+        Assert.Equal(0f, content.Reward.transform.localPosition.x);
     }
 }
