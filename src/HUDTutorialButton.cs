@@ -26,7 +26,7 @@ namespace Solitaire
             Invoke("HideSpeechBalloonWithAnim", _hideDelay);
         }
 
-        void OnEnable()
+        void Awake()
         {
             GameBroadcast.OnJustWin += HideWithAnim;
         }

@@ -191,4 +191,19 @@ public class SceneTests
         Assert.True(content.Reward.IsGOActiveSelf());
         Assert.Equal(0f, content.Reward.transform.localPosition.x);
     }
+
+    [Fact]
+    public void TutorialButtonReenabledLeavesTheWinEventWhenDestroyed()
+    {
+        Fresh();
+        var before = GameBroadcast.OnJustWin;
+        var button = Prefab<HUDTutorialButton>();
+        button.SetGOActive(true);
+        Engine.Step();
+        button.SetGOActive(false);
+        button.SetGOActive(true);
+        UnityEngine.Object.Destroy(button.gameObject);
+        Engine.Step();
+        Assert.Equal(before, GameBroadcast.OnJustWin);
+    }
 }
