@@ -86,7 +86,10 @@ namespace Solitaire
 		}
 
 		void Start()
-		{ ForcePlay( 0 ); }
+		{
+			if( PlayOnStart ) { ForcePlay( 0 ); }
+			else { Stop(); }
+		}
 
 		void Update()
 		{

@@ -206,4 +206,26 @@ public class SceneTests
         Engine.Step();
         Assert.Equal(before, GameBroadcast.OnJustWin);
     }
+
+    [Fact]
+    public void SpriteAnimationWithoutPlayOnStartWaitsForPlay()
+    {
+        Fresh();
+        var go = new GameObject("Twinkle");
+        go.SetActive(false);
+        var renderer = go.AddComponent<SpriteRenderer>();
+        var anim = go.AddComponent<SpriteAnimation>();
+        var frame = Sprite.Create(new Texture2D(1, 1, TextureFormat.RGBA32, false), new Rect(0, 0, 1, 1), Vector2.zero, 100f);
+        typeof(SpriteAnimation).GetField("_renderer", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(anim, renderer);
+        typeof(SpriteAnimation).GetField("_frames", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(anim, new[] { frame, frame });
+        anim.PlayOnStart = false;
+        go.SetActive(true);
+        Engine.RunFor(0.5f);
+        Assert.False(anim.IsPlaying);
+        Assert.Null(renderer.sprite);
+
+        anim.Play(0);
+        Assert.True(anim.IsPlaying);
+        Assert.Same(frame, renderer.sprite);
+    }
 }
