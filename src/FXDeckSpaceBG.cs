@@ -30,7 +30,7 @@ namespace Solitaire
                 float y = tran.localPosition.y;
                 if(y > 11)
                 {
-                    tran.MovePosY(-22);
+                    tran.MoveLocalPosY(-22);
                 }
             }
         }

@@ -18,7 +18,7 @@ namespace Solitaire
             if (ScreenAspectHandler.IsTall())
                 return 1334;
 
-            return (int)((float)(Screen.width * 1334) / Screen.height);
+            return (int)((float)(Screen.height * 1334) / Screen.width);
         }
 
         public static T New<T>(string name)

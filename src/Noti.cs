@@ -39,7 +39,7 @@ namespace Solitaire
             var root = UIRoot.cur;
             _inst.transform.SetParent(root.transform, false);
 
-            _inst.Icon.transform.MovePosY(-5);
+            _inst.Icon.transform.MoveLocalPosY(-5);
             _inst.Icon.sprite2D = R.Noti.LoadNoInternet();
             _inst.Icon.MakePixelPerfect();
             _inst.Label.text = GameText.Get("common_no_internet_connection");

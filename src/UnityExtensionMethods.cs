@@ -136,8 +136,8 @@ namespace Solitaire
 		static public void SetParentAndLocalPos(this Transform thiz, Transform parent, Vector3 pos)
 		{ thiz.SetParent(parent, false); thiz.localPosition = pos; }
 
-		static public void MovePosX(this Transform thiz, float x) { thiz.localPosition += new Vector3(x, 0f); }
-		static public void MovePosY(this Transform thiz, float y) { thiz.localPosition += new Vector3(0f, y); }
+		static public void MovePosX(this Transform thiz, float x) { thiz.position += new Vector3(x, 0f); }
+		static public void MovePosY(this Transform thiz, float y) { thiz.position += new Vector3(0f, y); }
 
 		static public void MoveLocalPosX(this Transform thiz, float x) { thiz.localPosition += new Vector3(x, 0f); }
 		static public void MoveLocalPosY(this Transform thiz, float y) { thiz.localPosition += new Vector3(0f, y); }

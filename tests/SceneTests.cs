@@ -228,4 +228,21 @@ public class SceneTests
         Assert.True(anim.IsPlaying);
         Assert.Same(frame, renderer.sprite);
     }
+
+    [Fact]
+    public void FittedHeightOnAWideScreenAndWorldMovesUnderAScaledParent()
+    {
+        Screen.SetResolution(1920, 1080, true);
+        var fitted = NGUIHelper.FittedScreenHeight();
+        Screen.SetResolution(1080, 1920, true);
+        Assert.Equal(750, fitted);
+
+        var parent = new GameObject("Parent").transform;
+        parent.localScale = new Vector3(2f, 2f, 1f);
+        var child = new GameObject("Child").transform;
+        child.SetParent(parent, false);
+        child.MovePosX(4f);
+        child.MovePosY(-2f);
+        Assert.Equal(new Vector3(4f, -2f, 0f), child.position);
+    }
 }
