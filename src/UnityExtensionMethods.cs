@@ -145,7 +145,7 @@ namespace Solitaire
 
 		static public void SetPosXY(this Transform thiz, Vector2 pos) { thiz.position = pos.To3(thiz.position.z); }
 		static public void SetAngle(this Transform thiz, float angle) { var angles = thiz.eulerAngles; angles.z = angle; thiz.eulerAngles = angles; }
-		static public float GetLocalAngle(this Transform thiz) { return thiz.eulerAngles.z; }
+		static public float GetLocalAngle(this Transform thiz) { return thiz.localEulerAngles.z; }
 		static public void SetLocalAngleY(this Transform thiz, float angle) { var angles = thiz.localEulerAngles; angles.y = angle; thiz.localEulerAngles = angles; }
 		[Obsolete("use SetLocalAngle instead")]
 		static public void SetLocalAngleZ(this Transform thiz, float angle) { SetLocalAngle(thiz, angle); }
