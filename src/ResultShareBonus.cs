@@ -41,6 +41,7 @@ namespace Solitaire {
 
             if (!CeremonyShare.HasRewarded) {
                 gameObject.SetActive (true);
+                t.SetLocalPosXY (_orgPos);
                 t.SetLocalScale0 ();
                 t.DOScale1 (0.5f).SetDelay (delay).SetEase (Ease.OutBack).OnComplete (PlayLoopTween);
             } else {

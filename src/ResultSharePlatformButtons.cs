@@ -57,10 +57,9 @@ namespace Solitaire {
         static void PlayWaveTween(Transform t, float delay) {
             DOTween.Sequence ().SetId (t)
                 .AppendInterval (0.8f + delay)
-                .Append (t.DOLocalMoveY (30, 0.25f).SetEase (Ease.OutSine))
-                .Append (t.DOLocalMoveY (-30f, 0.25f).SetEase (Ease.InSine))
+                .Append (t.DOLocalMoveY (30, 0.25f).SetRelative ().SetEase (Ease.OutSine))
+                .Append (t.DOLocalMoveY (-30f, 0.25f).SetRelative ().SetEase (Ease.InSine))
                 .AppendInterval (3 - delay)
-                .SetRelative ()
                 .SetLoops (-1)
                 .Play ();
         }
