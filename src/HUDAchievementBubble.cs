@@ -28,6 +28,7 @@ namespace Solitaire
             }
             _count = value;
             transform.DOKill();
+            bool wasShown = this.IsGOActiveSelf();
             bool shouldShow = value != 0;
             this.SetGOActive(shouldShow);
             if (!shouldShow)
@@ -37,7 +38,7 @@ namespace Solitaire
 
             if (shouldTween)
             {
-                if (this.IsGOActiveSelf())
+                if (wasShown)
                 {
                     transform.SetLocalScale1();
                     TweenIn().OnComplete(TweenOutWithRefresh);

@@ -285,7 +285,7 @@ namespace Solitaire
 
         public void PlaySlideCoin(Money beforeMoney, Money afterMoney)
         {
-            SlideCoin.Prepare(beforeMoney, Wallet.Money);
+            SlideCoin.Prepare(beforeMoney, afterMoney);
 
             SlideCoin.PlayEnter(0.8f);
             SlideCoin.PlayExit(2.2f);
