@@ -130,6 +130,7 @@ namespace Solitaire
             }
 
             _showing.Clear();
+            _fpsSmooth.Off();
         }
 
         private IEnumerator PlayAppear(UI2DSprite puzzle)

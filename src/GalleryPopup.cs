@@ -436,8 +436,10 @@ public class GalleryPopup : MonoBehaviour {
       ShareButtonsAnim.SetTrigger("ShowCoinView");
       yield return new WaitForSeconds(1.7f);
       
-      _isShareRewarded.Set(true);
-      Wallet.GiveForShareGallery();
+      if (!_isShareRewarded.Get()) {
+        _isShareRewarded.Set(true);
+        Wallet.GiveForShareGallery();
+      }
     }
   }
 
