@@ -41,7 +41,7 @@ namespace Solitaire
 		static string MakeLastSyncTime(MetaInfo meta)
 		{
 			var date = Convert.ToDateTime(meta.LastSyncTime).ToLocalTime();
-			var result = date.ToString("MM/dd/yyyy\nhh:mm:ss");
+			var result = date.ToString("MM/dd/yyyy\nHH:mm:ss");
 			return result;
 		}
 

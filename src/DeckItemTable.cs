@@ -144,7 +144,7 @@ public class DeckItemTable : MonoBehaviour {
 			_layout.Set(t, i);
 		}
 		// gallery
-		if (_lastItemCount != 0) {
+		if (GalleryItem.IsGOActiveSelf()) {
 			_layout.Set(GalleryItem.transform, _lastItemCount);
 		}
 	}

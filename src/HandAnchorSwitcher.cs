@@ -39,9 +39,9 @@ namespace Solitaire
             }
             else
             {
-                _rect.leftAnchor.relative = _leftAnchorRelative == 0 ? 1 : 0;
+                _rect.leftAnchor.relative = _rightAnchorRelative == 0 ? 1 : 0;
                 _rect.leftAnchor.absolute = -_rightAnchorAbsolute;
-                _rect.rightAnchor.relative = _rightAnchorRelative == 0 ? 1 : 0;
+                _rect.rightAnchor.relative = _leftAnchorRelative == 0 ? 1 : 0;
                 _rect.rightAnchor.absolute = -_leftAnchorAbsolute;
             }
 

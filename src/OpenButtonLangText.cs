@@ -11,6 +11,7 @@ namespace Solitaire
     {
         public UILabel Label1;
         public UILabel Label2;
+        int _orgSpacingX;
 
         struct Def
         {
@@ -47,6 +48,7 @@ namespace Solitaire
 
         void Awake()
         {
+            _orgSpacingX = Label1.spacingX;
             AdjustLabel();
         }
         
@@ -63,6 +65,10 @@ namespace Solitaire
             if (lang == SL.Thai)
             {
                 Label1.spacingX = 6;
+            }
+            else
+            {
+                Label1.spacingX = _orgSpacingX;
             }
         }
         static void AdjustLabel(UILabel label, Def def)
