@@ -8,7 +8,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Moving between scenes through SceneLoader and the stand-in SceneManager: what each scene is given to show.
+// Moving between scenes through SceneLoader and the stand-in SceneManager: what each scene is given to show;
+// then the screens' own parts (result, HUD, effects, layout helpers) as the frame loop plays them.
 public class SceneTests
 {
     static bool _subscribed;
@@ -41,6 +42,33 @@ public class SceneTests
     static void Click(Component button)
     {
         UIEventListener.Get(button.gameObject).OnClick();
+    }
+
+    // T as its prefab would hold it, inactive: each public field of a component or GameObject type a child of its own
+    // (a widget, a panel for a Transform), and the game's own components filled likewise.
+    static T Prefab<T>() where T : Component
+    {
+        var go = new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        return (T)Fill(go, typeof(T));
+    }
+
+    static object Fill(GameObject go, Type type)
+    {
+        if (type == typeof(GameObject))
+            return go;
+        if (!typeof(UIRect).IsAssignableFrom(type))
+            go.AddComponent(type == typeof(Transform) ? typeof(UIPanel) : typeof(UIWidget));
+        var c = type == typeof(Transform) ? go.transform : go.AddComponent(type);
+        if (type.Assembly == typeof(ResultContent).Assembly)
+            foreach (var f in type.GetFields(BindingFlags.Public | BindingFlags.Instance))
+                if (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))
+                {
+                    var child = new GameObject(f.Name);
+                    child.transform.SetParent(go.transform, false);
+                    f.SetValue(c, Fill(child, f.FieldType));
+                }
+        return c;
     }
 
     // The OpenChest scene's OK button (the scene's art is not here, so its handler is reached directly).
@@ -180,5 +208,81 @@ public class SceneTests
         Engine.Step();
         Assert.False(flies());
         Assert.True(Engine.RunUntil(flies, 21f));
+    }
+
+    [Fact]
+    public void ResultScreenReusedAfterNextShowsTheRewardAgain()
+    {
+        Fresh();
+        var content = Prefab<ResultContent>();
+        content.SetGOActive(true);
+        var result = new GameResult { Money = new GameMoneyResult { EarnBase = (Money)10, DailyBonusMultiplier = 1 } };
+        content.PrepareIntro(result, true);
+        Engine.Step();
+        Click(content.NextButtons.Next);
+        Engine.RunFor(1f);
+        Assert.False(content.Reward.IsGOActiveSelf());
+
+        // Pushed to the pool, then pulled for the next win (HUDManager.ShowResultLayer).
+        content.SetGOActive(false);
+        content.SetGOActive(true);
+        content.PrepareIntro(result, true);
+        Engine.RunFor(1f);
+        Assert.True(content.Reward.IsGOActiveSelf());
+        Assert.Equal(0f, content.Reward.transform.localPosition.x);
+    }
+
+    [Fact]
+    public void TutorialButtonReenabledLeavesTheWinEventWhenDestroyed()
+    {
+        Fresh();
+        var before = GameBroadcast.OnJustWin;
+        var button = Prefab<HUDTutorialButton>();
+        button.SetGOActive(true);
+        Engine.Step();
+        button.SetGOActive(false);
+        button.SetGOActive(true);
+        UnityEngine.Object.Destroy(button.gameObject);
+        Engine.Step();
+        Assert.Equal(before, GameBroadcast.OnJustWin);
+    }
+
+    [Fact]
+    public void SpriteAnimationWithoutPlayOnStartWaitsForPlay()
+    {
+        Fresh();
+        var go = new GameObject("Twinkle");
+        go.SetActive(false);
+        var renderer = go.AddComponent<SpriteRenderer>();
+        var anim = go.AddComponent<SpriteAnimation>();
+        var frame = Sprite.Create(new Texture2D(1, 1, TextureFormat.RGBA32, false), new Rect(0, 0, 1, 1), Vector2.zero, 100f);
+        typeof(SpriteAnimation).GetField("_renderer", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(anim, renderer);
+        typeof(SpriteAnimation).GetField("_frames", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(anim, new[] { frame, frame });
+        anim.PlayOnStart = false;
+        go.SetActive(true);
+        Engine.RunFor(0.5f);
+        Assert.False(anim.IsPlaying);
+        Assert.Null(renderer.sprite);
+
+        anim.Play(0);
+        Assert.True(anim.IsPlaying);
+        Assert.Same(frame, renderer.sprite);
+    }
+
+    [Fact]
+    public void FittedHeightOnAWideScreenAndWorldMovesUnderAScaledParent()
+    {
+        Screen.SetResolution(1920, 1080, true);
+        var fitted = NGUIHelper.FittedScreenHeight();
+        Screen.SetResolution(1080, 1920, true);
+        Assert.Equal(750, fitted);
+
+        var parent = new GameObject("Parent").transform;
+        parent.localScale = new Vector3(2f, 2f, 1f);
+        var child = new GameObject("Child").transform;
+        child.SetParent(parent, false);
+        child.MovePosX(4f);
+        child.MovePosY(-2f);
+        Assert.Equal(new Vector3(4f, -2f, 0f), child.position);
     }
 }
