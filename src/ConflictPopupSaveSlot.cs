@@ -40,7 +40,7 @@ namespace Solitaire
 
 		static string MakeLastSyncTime(MetaInfo meta)
 		{
-			var date = Convert.ToDateTime(meta.LastSyncTime).ToLocalTime();
+			var date = Convert.ToDateTime(meta.LastSyncTime, System.Globalization.CultureInfo.InvariantCulture).ToLocalTime();
 			var result = date.ToString("MM/dd/yyyy\nHH:mm:ss");
 			return result;
 		}

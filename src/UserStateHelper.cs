@@ -20,7 +20,7 @@ namespace Solitaire
             {
                 ClientVersion = Version.Client,
                 DeviceName = GenerateDeviceName(),
-                LastSyncTime = System.DateTime.UtcNow.ToString()
+                LastSyncTime = System.DateTime.UtcNow.ToString(System.Globalization.CultureInfo.InvariantCulture)
             };
 
             var storeUserName = StoreId.UserName;

@@ -211,6 +211,26 @@ public class SceneTests
     }
 
     [Fact]
+    public void ConflictSlotShowsTheSyncTimeOfASaveWrittenUnderAnotherCulture()
+    {
+        Fresh();
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        try
+        {
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("th-TH");
+            var meta = UserStateHelper.GenerateMeta();
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+            var slot = Prefab<ConflictPopupSaveSlot>();
+            slot.ShowSave(new Solitaire.ServerApi.Member.SaveData { Meta = meta }, null);
+            Assert.StartsWith(DateTime.Now.ToString("MM/dd/yyyy"), slot.LastSyncTime.text);
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
     public void ResultScreenReusedAfterNextShowsTheRewardAgain()
     {
         Fresh();
