@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -214,19 +215,19 @@ public class SceneTests
     public void ConflictSlotShowsTheSyncTimeOfASaveWrittenUnderAnotherCulture()
     {
         Fresh();
-        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        var culture = CultureInfo.CurrentCulture;
         try
         {
-            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("th-TH");
+            CultureInfo.CurrentCulture = new CultureInfo("th-TH");
             var meta = UserStateHelper.GenerateMeta();
-            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
             var slot = Prefab<ConflictPopupSaveSlot>();
             slot.ShowSave(new Solitaire.ServerApi.Member.SaveData { Meta = meta }, null);
             Assert.StartsWith(DateTime.Now.ToString("MM/dd/yyyy"), slot.LastSyncTime.text);
         }
         finally
         {
-            System.Globalization.CultureInfo.CurrentCulture = culture;
+            CultureInfo.CurrentCulture = culture;
         }
     }
 
