@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using AtlasSprites = UI_Atlas;
+using AtlasSprites = UIAtlas;
 using Sprite = UnityEngine.Sprite;
 
 namespace Solitaire

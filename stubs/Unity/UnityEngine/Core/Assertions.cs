@@ -1,7 +1,7 @@
 // Stand-in for Unity's UnityEngine.Assertions namespace (the game only imports it).
 namespace UnityEngine.Assertions
 {
-	static class AssertionsNamespace
+	static class Assert
 	{
 	}
 }

@@ -7,7 +7,7 @@ namespace UnityEngine
 {
 	public static class Resources
 	{
-		static readonly string[] _dataExtensions = { ".csv", ".txt", ".json", ".bytes", ".bin" };
+		static readonly string[] _dataExtensions = { ".csv", ".txt", ".json", ".bytes" };
 
 		static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
 
