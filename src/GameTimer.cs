@@ -28,9 +28,9 @@ public class GameTimer {
 
 	static char[] _formatSecondsBuf = new char[] { '0', '0', ':', '0', '0' };
 	static string FormatSeconds (float elapsed) {
-		var converted1 = (int)(elapsed * 100);
-		var onlyMinutes = converted1 / 6000;
-		var secondsLeft = (converted1 % 6000) / 100;
+		var centiseconds = (int)(elapsed * 100);
+		var onlyMinutes = centiseconds / 6000;
+		var secondsLeft = (centiseconds % 6000) / 100;
 		
 		_formatSecondsBuf[0] = (onlyMinutes / 10).ToNumChar();
 		_formatSecondsBuf[1] = (onlyMinutes % 10).ToNumChar();
