@@ -34,11 +34,11 @@ namespace Solitaire
             RequestResult result = Member.LinkedAccounts(
                 DeviceId.Id,
                 StoreId.Id,
-                (result2, data) =>
+                (responseResult, data) =>
                 {
                     LoadingPanel.Close();
 
-                    if (!result2.IsSuccess())
+                    if (!responseResult.IsSuccess())
                     {
                         Noti.NoInternet();
                         return;
