@@ -4,8 +4,7 @@ namespace Solitaire
     {
         public static int Hash(this string thiz)
         {
-            int hash = (int)Djb2.Hash(thiz);
-            return hash;
+            return (int)Djb2.Hash(thiz);
         }
     }
 }

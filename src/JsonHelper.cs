@@ -17,9 +17,8 @@ namespace Solitaire
             try
             {
                 var setting = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto };
-                string jsonStr = JsonConvert.SerializeObject(obj,
+                return JsonConvert.SerializeObject(obj,
                     Formatting.None, setting);
-                return jsonStr;
             }
             catch (Exception ex)
             {

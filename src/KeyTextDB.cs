@@ -46,7 +46,7 @@ namespace Solitaire
         public string Get(int key)
         {
             string value;
-            bool success = TryGet(key, out value);
+            TryGet(key, out value);
             return value;
         }
 
