@@ -27,8 +27,7 @@ namespace Solitaire {
 			while (!r.isDone) {
 				yield return CoroutineConst.WaitForEndOfFrame;
 			}
-			var res = r.asset as T;
-			onDone.CheckAndCall(res);
+			onDone.CheckAndCall(r.asset as T);
 		}
 
 		/// <summary>
@@ -158,8 +157,7 @@ namespace Solitaire {
 				onDone.CheckAndCall(r.asset as T);
 			}
 			public T Load<T>(string fileName, string extension, string subDir = "") where T : Object {
-				var res = Resources.Load<T>(GetPath(fileName, subDir));
-				return res;
+				return Resources.Load<T>(GetPath(fileName, subDir));
 			}
 			
 			public CSVGrid TryLoadCSV(string fileName, string subDir = "") {
@@ -185,8 +183,7 @@ namespace Solitaire {
 			}
 
 			public GAFTexturesResource LoadGAFResource(string resourceName) {
-				var r = Load<GAFTexturesResource>(resourceName, ".asset", "GAF");
-				return r;
+				return Load<GAFTexturesResource>(resourceName, ".asset", "GAF");
 			}
 
 			public void LoadAsyncGAF(string prefabName, System.Action<GameObject> onDone) => LoadAsync(prefabName, ".prefab", "GAF", onDone);
@@ -808,8 +805,7 @@ namespace Solitaire {
 			/// 例: 'DeckDetail/Content/ComingSoon/cloud' → [resources-root]/GAF/DeckDetail/Content/ComingSoon/cloud.bytes
 			/// </summary>
 			public static GAFBaseClip Load(string fileName) {
-				var r = Load<GAFBaseClip>("GAF/" + fileName);
-				return r;
+				return Load<GAFBaseClip>("GAF/" + fileName);
 			}
 		}
 	}
