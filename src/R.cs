@@ -324,7 +324,7 @@ namespace Solitaire {
 					return model;
 				}
 
-				model = global::Solitaire.R.Deck.Load(deckId);
+				model = Deck.Load(deckId);
 				if (model != null) {
 					_lastDeckId = deckId;
 					_lastDeck = model;
@@ -332,7 +332,7 @@ namespace Solitaire {
 				}
 				else if (deckId != DeckId.Default) {
 					// fallback to default
-					model = global::Solitaire.R.Deck.Load(DeckId.Default);
+					model = Deck.Load(DeckId.Default);
 				}
 				return model;
 			}
@@ -467,7 +467,7 @@ namespace Solitaire {
 
 			public static Texture2D LoadFrame(GalleryFrameKey key) {
 				var path = "imgs/" + key.ToFrameName() + ".png";
-				var size = 500;
+				var size = GalleryConst.FrameWidth;
 				const TextureFormat fmt = TextureFormat.RGB24;
 				return LoadTextureFromBytes(path, size, size, fmt);
 			}
@@ -475,7 +475,7 @@ namespace Solitaire {
 			public static Texture2D LoadPuzzles(GalleryFrameKey key, int size) {
 				var path = "imgs/" + key.ToPuzzleName() + ".png";
 				var padding = GalleryHelper.GetPaddingForIdx(key.Idx);
-				var texSize = 500 + size * (padding + 2);
+				var texSize = GalleryConst.FrameWidth + size * (padding + GalleryConst.PuzzleMargin);
 				const TextureFormat fmt = TextureFormat.RGBA32;
 				return LoadTextureFromBytes(path, texSize, texSize, fmt);
 			}
