@@ -27,8 +27,7 @@ namespace Solitaire {
 			while (!r.isDone) {
 				yield return CoroutineConst.WaitForEndOfFrame;
 			}
-			var res = r.asset as T;
-			onDone.CheckAndCall(res);
+			onDone.CheckAndCall(r.asset as T);
 		}
 
 		/// <summary>
@@ -158,8 +157,7 @@ namespace Solitaire {
 				onDone.CheckAndCall(r.asset as T);
 			}
 			public T Load<T>(string fileName, string extension, string subDir = "") where T : Object {
-				var res = Resources.Load<T>(GetPath(fileName, subDir));
-				return res;
+				return Resources.Load<T>(GetPath(fileName, subDir));
 			}
 			
 			public CSVGrid TryLoadCSV(string fileName, string subDir = "") {
@@ -185,8 +183,7 @@ namespace Solitaire {
 			}
 
 			public GAFTexturesResource LoadGAFResource(string resourceName) {
-				var r = Load<GAFTexturesResource>(resourceName, ".asset", "GAF");
-				return r;
+				return Load<GAFTexturesResource>(resourceName, ".asset", "GAF");
 			}
 
 			public void LoadAsyncGAF(string prefabName, System.Action<GameObject> onDone) => LoadAsync(prefabName, ".prefab", "GAF", onDone);
@@ -327,7 +324,7 @@ namespace Solitaire {
 					return model;
 				}
 
-				model = global::Solitaire.R.Deck.Load(deckId);
+				model = Deck.Load(deckId);
 				if (model != null) {
 					_lastDeckId = deckId;
 					_lastDeck = model;
@@ -335,7 +332,7 @@ namespace Solitaire {
 				}
 				else if (deckId != DeckId.Default) {
 					// fallback to default
-					model = global::Solitaire.R.Deck.Load(DeckId.Default);
+					model = Deck.Load(DeckId.Default);
 				}
 				return model;
 			}
@@ -470,7 +467,7 @@ namespace Solitaire {
 
 			public static Texture2D LoadFrame(GalleryFrameKey key) {
 				var path = "imgs/" + key.ToFrameName() + ".png";
-				var size = 500;
+				var size = GalleryConst.FrameWidth;
 				const TextureFormat fmt = TextureFormat.RGB24;
 				return LoadTextureFromBytes(path, size, size, fmt);
 			}
@@ -478,7 +475,7 @@ namespace Solitaire {
 			public static Texture2D LoadPuzzles(GalleryFrameKey key, int size) {
 				var path = "imgs/" + key.ToPuzzleName() + ".png";
 				var padding = GalleryHelper.GetPaddingForIdx(key.Idx);
-				var texSize = 500 + size * (padding + 2);
+				var texSize = GalleryConst.FrameWidth + size * (padding + GalleryConst.PuzzleMargin);
 				const TextureFormat fmt = TextureFormat.RGBA32;
 				return LoadTextureFromBytes(path, texSize, texSize, fmt);
 			}
@@ -808,8 +805,7 @@ namespace Solitaire {
 			/// 例: 'DeckDetail/Content/ComingSoon/cloud' → [resources-root]/GAF/DeckDetail/Content/ComingSoon/cloud.bytes
 			/// </summary>
 			public static GAFBaseClip Load(string fileName) {
-				var r = Load<GAFBaseClip>("GAF/" + fileName);
-				return r;
+				return Load<GAFBaseClip>("GAF/" + fileName);
 			}
 		}
 	}
