@@ -13,8 +13,8 @@ namespace Solitaire
         readonly Queue<string>               _loadQueue  = new Queue<string>(32);
         readonly Dictionary<string, Object> _loadedObjs = new Dictionary<string, Object>(16);
 
-        string _lastInstantitatedPath;
-        Object _lastInstantitatedObj;
+        string _lastInstantiatedPath;
+        Object _lastInstantiatedObj;
 
         IEnumerator CoroutineLoad()
         {
@@ -55,9 +55,9 @@ namespace Solitaire
 
         public Object Instantiate(string path)
         {
-            if (path == _lastInstantitatedPath)
+            if (path == _lastInstantiatedPath)
             {
-                return Object.Instantiate(_lastInstantitatedObj);
+                return Object.Instantiate(_lastInstantiatedObj);
             }
 
             //preloadされてなければingeameでloadする
@@ -80,8 +80,8 @@ namespace Solitaire
             }
             else
             {
-                _lastInstantitatedObj = obj;
-                _lastInstantitatedPath = path;
+                _lastInstantiatedObj = obj;
+                _lastInstantiatedPath = path;
                 return Object.Instantiate(obj);
             }
         }
