@@ -12,7 +12,7 @@ namespace Solitaire
     public static class UserStateRemote
     {
         static bool _setNeedUpdateWhileLogining = false;
-        static bool _setNeedUpdatedWhileUpdating = false;
+        static bool _setNeedUpdateWhileUpdating = false;
 
         public delegate void ContinueLoginConflictWithChoice(string accessKey, string syncKey, JObject data);
         public delegate void ResolveLoginConflict(
@@ -270,14 +270,14 @@ namespace Solitaire
             if (_isLoginRequesting)
                 _setNeedUpdateWhileLogining = true;
             if (_isUpdateRequesting)
-                _setNeedUpdatedWhileUpdating = true;
+                _setNeedUpdateWhileUpdating = true;
         }
 
         static void ResolveNeedUpdate()
         {
-            if (!_setNeedUpdatedWhileUpdating)
+            if (!_setNeedUpdateWhileUpdating)
                 SyncInfo.InternalResolveNeedUpdate();
-            _setNeedUpdatedWhileUpdating = false;
+            _setNeedUpdateWhileUpdating = false;
         }
 
         public static Net.RequestResult RequestUpdateIfNeeded()
