@@ -78,7 +78,7 @@ namespace Solitaire
 
         public static void GiveForShare() { Plus(Economy.EarnByShare); }
 
-        public static void GiveForShareGallery() { Plus((Money)100); }
+        public static void GiveForShareGallery() { Plus(Economy.EarnByShareGallery); }
 
         public static void GiveForDebug(Money amount) { Plus(amount); }
 

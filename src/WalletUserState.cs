@@ -20,13 +20,13 @@ namespace Solitaire
 
         public void Load(JObject data)
         {
-            var obj = data.ToObject<SerDe>();
-            Wallet.ForceSet(obj.Money);
+            var serDe = data.ToObject<SerDe>();
+            Wallet.ForceSet(serDe.Money);
         }
 
         public void LoadDefault()
         {
-            Wallet.ForceSet((Money)100); // 초기 냥카드.
+            Wallet.ForceSet(Economy.InitialMoney); // 초기 냥카드.
         }
 
         struct SerDe
