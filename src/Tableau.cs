@@ -44,7 +44,7 @@ public class Tableau : IEnumerable<TableauPileItem> {
         return (TableauIdx)i;
       }
     }
-    return (TableauIdx)(-1);
+    return TableauIdx.Invalid;
   }
 
   public Card FindCard(TableauCardLoc cardLoc) {
