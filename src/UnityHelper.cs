@@ -26,8 +26,7 @@ namespace Solitaire {
 		}
 
 		public static Vector2 DegTo2(float value) {
-			const float d2r = 0.017453292f;
-			return RadTo2(value*d2r);
+			return RadTo2(value*Mathf.Deg2Rad);
 		}
 
 
