@@ -43,9 +43,9 @@ namespace Solitaire.ServerApi
 			}
 
 			var now = TimeHelper.UtcEpoch ();
-			var migrateTime = _latestVersionCheckTime + 3600; // 1시간 단위로 체크
+			var nextCheckTime = _latestVersionCheckTime + TimeConst.HourInSec; // 1시간 단위로 체크
 
-			return now > migrateTime;
+			return now > nextCheckTime;
 		}
 
 		public static void FetchLatestVersionIfNeeded()
@@ -60,8 +60,7 @@ namespace Solitaire.ServerApi
 				return;
 			}
 
-			var api = _apiLatestVersion;
-			Helper.Request (api, null, (result, www) =>
+			Helper.Request (_apiLatestVersion, null, (result, www) =>
 			{
 				if (Net.IsSuccess (result))
 				{
