@@ -68,11 +68,11 @@ namespace Solitaire
                 return;
             }
 
-            if (CheckIntervalPassed(oldSecond, nowSecond, 5 * 60)) {
+            if (CheckIntervalPassed(oldSecond, nowSecond, TimeConst.Min5InSec)) {
                 UpdateEvery5Min();
             }
 
-            if (CheckIntervalPassed(oldSecond, nowSecond, 30 * 60)) {
+            if (CheckIntervalPassed(oldSecond, nowSecond, TimeConst.Min30InSec)) {
                 UpdateEvery30Min();
             }
         }

@@ -10,7 +10,7 @@ namespace Solitaire
             if (seconds < 0)
                 seconds = 0;
 
-            int hours = seconds / 3600;
+            int hours = seconds / TimeConst.HourInSec;
             int minutes = seconds / 60 % 60;
             int secs = seconds % 60;
             return hours > 0
@@ -25,7 +25,7 @@ namespace Solitaire
                 return "0s";
 
             var sb = new StringBuilder();
-            Append(sb, seconds / 3600, "h");
+            Append(sb, seconds / TimeConst.HourInSec, "h");
             Append(sb, seconds / 60 % 60, "m");
             Append(sb, seconds % 60, "s");
             return sb.ToString();
