@@ -30,10 +30,9 @@ namespace Solitaire.ServerApi
                 headers = _headersContentTypeJson;
             }
 
-            var callback = doneCallback;
             var key = (_nextRequestKey++).ToString();
 
-            return Net.Request(key, Config.Server.ApiUrl + api, headers, rawPostData, null, callback);
+            return Net.Request(key, Config.Server.ApiUrl + api, headers, rawPostData, null, doneCallback);
         }
 
         public static JObject Set(this JObject thiz, string key, JToken value)
