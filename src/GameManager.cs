@@ -88,7 +88,7 @@ namespace Solitaire {
 			}
 			
 			CardKey	topKey = top.Key;
-			foreach (CardItem item in (IEnumerable<CardItem>)Core.Stock) {
+			foreach (CardItem item in Core.Stock) {
 				CardKey	cardKey = item.Card.Key;
 				CardGO	cardGO = Board[cardKey];
 				cardGO.SetGOActive(cardKey == topKey);
@@ -110,7 +110,7 @@ namespace Solitaire {
 		
 		void RepositionTableauCards() {
 			foreach (var item in Core.Tableau.EachItems()) {
-				CardGO go = Board[(CardKey)item.Card];
+				CardGO go = Board[item.Card];
 				go.SetShowTopShadow( !CardHelper.IsOnBase(item.PileIdx) );
 				go.transform.position = Layout.CalculateTableau(item.TableauIdx, item.PileIdx);
 			}
@@ -149,7 +149,7 @@ namespace Solitaire {
 			
 			foreach (var item in Core.Tableau.EachItemsByLevel()) {
 				var	cardGO = Board[item.Card.Key];
-				MoveTween.Play(cardGO, Layout.CalculateTableau(item.TableauIdx, item.PileIdx), 0.2f, false, delegate {
+				MoveTween.Play(cardGO, Layout.CalculateTableau(item.TableauIdx, item.PileIdx), GameConfig.Anim.CardMoveTimeDuration, false, delegate {
 					cardGO.SetShowTopShadow( !CardHelper.IsOnBase(item.PileIdx) );
 				});
 				yield return new UnityEngine.WaitForSeconds(0.02f);
@@ -222,11 +222,11 @@ namespace Solitaire {
 				return;
 			}
 			if (hideBelowCards) {
-				MoveTween.Play(cardGO, goalPos, 0.2f, true, delegate {
+				MoveTween.Play(cardGO, goalPos, GameConfig.Anim.CardMoveTimeDuration, true, delegate {
 					DeactivateStockCardsBelowTop(cardKey);
 				});
 			} else {
-				MoveTween.Play(cardGO, goalPos, 0.2f, true, null);
+				MoveTween.Play(cardGO, goalPos, GameConfig.Anim.CardMoveTimeDuration, true, null);
 			}
 		}
 		void DeactivateStockCardsBelowTop(CardKey expectedTop) {
@@ -255,9 +255,9 @@ namespace Solitaire {
 				cardGO.SetShowLeftShadow(i < 2 && i < cards.Length - 1);
 				Vector3	goalPos = SearchPos(cardKey);
 				if (i != 2) {
-					MoveTween.Play(cardGO, goalPos, 0.2f, true, null);
+					MoveTween.Play(cardGO, goalPos, GameConfig.Anim.CardMoveTimeDuration, true, null);
 				} else {
-					MoveTween.Play(cardGO, goalPos, 0.2f, true, delegate {
+					MoveTween.Play(cardGO, goalPos, GameConfig.Anim.CardMoveTimeDuration, true, delegate {
 						DeactivateWasteCardsBelowVisibleBase(cardKey);
 					});
 				}
@@ -299,7 +299,7 @@ namespace Solitaire {
 			cardGO.SetGOActive(true);
 			cardGO.SetShowTopShadow(false);
 			
-			MoveTween.Play(cardGO, GameBoardLayout.Found(to), 0.2f, true, delegate {
+			MoveTween.Play(cardGO, GameBoardLayout.Found(to), GameConfig.Anim.CardMoveTimeDuration, true, delegate {
 				DeactivateFoundCardThirdFromTop(to.FoundIdx, cardKey);
 				SoundPlayer.PlayUpToFound();
 			});
@@ -326,7 +326,7 @@ namespace Solitaire {
 			}
 			
 			Card	card = pile[(PileIdx)(pile.Count - 2)];
-			CardKey	cardKey = (CardKey)card;
+			CardKey	cardKey = card;
 			CardGO	cardGO = Board[cardKey];
 			cardGO.SetGOActive(true);
 		}
@@ -340,7 +340,7 @@ namespace Solitaire {
 				var		cardGO = Board[card.Key];
 				Vector3	pos = TableauAligner.CalculatePos(pile, idx, (PileIdx)i);
 				if (!cardGO.transform.position.Equals(pos)) {
-					MoveTween.Play(cardGO, pos, 0.1f, false, null);
+					MoveTween.Play(cardGO, pos, GameConfig.Anim.TableauRepositionTimeDuration, false, null);
 				}
 			}
 		}
@@ -494,7 +494,7 @@ namespace Solitaire {
 				foreach (CardMove m in result.Moves) {
 					CardGO	cardGO = Board[m.Key];
 					var		shouldShowTopShadow = ShouldShowTopShadow(m.To);
-					MoveTween.Play(cardGO, Layout.GetPos(m.To), 0.2f, true, delegate {
+					MoveTween.Play(cardGO, Layout.GetPos(m.To), GameConfig.Anim.CardMoveTimeDuration, true, delegate {
 						cardGO.SetShowTopShadow(shouldShowTopShadow);
 					});
 				}
@@ -531,7 +531,7 @@ namespace Solitaire {
 				foreach (CardMove move in result.Moves) {
 					CardGO	cardGO = Board[move.Key];
 					cardGO.SetShowTopShadow(ShouldShowTopShadow(move.From));
-					MoveTween.Play(cardGO, Layout.GetPos(move.From), 0.2f, true, null);
+					MoveTween.Play(cardGO, Layout.GetPos(move.From), GameConfig.Anim.CardMoveTimeDuration, true, null);
 				}
 			}
 			
@@ -654,8 +654,8 @@ namespace Solitaire {
 				TimeScale.Value = 0;
 				this.Timer.Pause();
 				
-				GameStatePauseArg instance = GameStatePauseArg.CastOrDefault(arg);
-				if (instance.ShowPanel) {
+				GameStatePauseArg pauseArg = GameStatePauseArg.CastOrDefault(arg);
+				if (pauseArg.ShowPanel) {
 					HUD.ShowPauseLayer();
 				}
 			})
@@ -842,7 +842,7 @@ namespace Solitaire {
 				if (!Fsm.IsState(GameState.Pause)) {
 					success = Core.DoCommandToAutoComplete();
 				}
-				yield return new UnityEngine.WaitForSeconds(0.1f);
+				yield return new UnityEngine.WaitForSeconds(GameConfig.Anim.AutoCompleteDelay);
 			}
 			callback.CheckAndCall();
 		}
@@ -1002,7 +1002,7 @@ namespace Solitaire {
 			Layout.ReCalculate( ScreenAspectHandler.Cur, UserSettings.IsRightHand);
 			
 			DeckTheme	theme = DeckThemeDB.Get(InitDeckId);
-			MainCamera.backgroundColor = (Color)theme.Get(ColorTag.GameBG);
+			MainCamera.backgroundColor = theme.Get(ColorTag.GameBG);
 			
 			CardAtlas	cardAtlas = R.DeckLoad.CardAtlas(InitDeckId);
 			Board.PopulateCards(cardAtlas, theme);		// Card.Cardは既に準備されている
