@@ -173,10 +173,10 @@ namespace Solitaire
         throw new ValidationError();
 
       // stockの枚数がDrawRuleにおいて少ない場合はその枚数だけ処理する
-      var num = Math.Min((int)DrawRule, Stock.Count);
-      var moves = new CardMove[num];
+      var drawCount = Math.Min((int)DrawRule, Stock.Count);
+      var moves = new CardMove[drawCount];
 
-      for (int i = 0; i < num; i++)
+      for (int i = 0; i < drawCount; i++)
       {
         var fromCardLoc = Stock.TopCardLoc();
         var card = Stock.Pop();
