@@ -10,7 +10,7 @@ namespace Solitaire
 
         /// <summary>
         ///     Usage.
-        ///     <code>bye = new GameHeuristicSolver(gc).Commands(false);</code>
+        ///     <code>commands = new GameHeuristicSolver(gc).Commands(false);</code>
         /// </summary>
         public GameHeuristicSolver(GameCore gc)
         {
@@ -30,8 +30,8 @@ namespace Solitaire
 
         public static IEnumerable<Command> RecommendCommands(GameCore gc, bool checkAvailableHint)
         {
-            var bye = new GameHeuristicSolver(gc);
-            return bye.Commands(checkAvailableHint);
+            var solver = new GameHeuristicSolver(gc);
+            return solver.Commands(checkAvailableHint);
         }
 
         public static Command RecommendCommand(GameCore gc, bool checkAvailableHint)
@@ -212,8 +212,8 @@ namespace Solitaire
             {
                 if (_assumedWasteTop != null && card == _assumedWasteTop.Value)
                     continue;
-                var bye2 = new GameHeuristicSolver(_gc, card);
-                var commands2 = bye2.Commands(false);
+                var solver2 = new GameHeuristicSolver(_gc, card);
+                var commands2 = solver2.Commands(false);
                 foreach (var cmd in commands2)
                 {
                     if (cmd.IsMove())
