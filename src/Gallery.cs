@@ -291,20 +291,20 @@ namespace Solitaire {
                 return null;
             }
 
-            var notOwnIndicies = new int[NotOwnPiece];
+            var notOwnIndices = new int[NotOwnPiece];
             var k = 0;
             for (int i = 0; i != _pieceState.Length; i++) {
                 var has = _pieceState[i];
                 if (has) continue;
 
-                notOwnIndicies[k++] = i;
-                if (k == notOwnIndicies.Length) break;
+                notOwnIndices[k++] = i;
+                if (k == notOwnIndices.Length) break;
             }
 
             _pieceState = null;//completed로 전환
             OwnPiece = _totalPiece;
 
-            return notOwnIndicies;
+            return notOwnIndices;
         }
 
         // 보유한 piece idx를 반환한다
