@@ -173,7 +173,7 @@ namespace Solitaire
             }
 
             string donePath = GetSaveDonePath(path);
-            bool deleteResult = SafeDelete(donePath);
+            SafeDelete(donePath);
             File.Move(tmpPath, donePath);
             if (File.Exists(donePath) == false)
             {
