@@ -43,7 +43,7 @@ namespace Solitaire
 
 			// 無操作時ロック時刻
 			// https://ja.docs.unity3d.com/ScriptReference/Screen-sleepTimeout.html
-			Screen.sleepTimeout = 120;	// sec
+			Screen.sleepTimeout = Config.App.ScreenSleepTimeout;	// sec
 
 
 			SetupDBs();
@@ -76,7 +76,7 @@ namespace Solitaire
 		{
 			UIEventListener.commonPlaySoundOnClick += go => { R.Sound.PlayButtonClick(); };
 
-			PreloadPersistantResources();
+			PreloadPersistentResources();
 
 			UserStateRemote.RequestTrySync();
 
@@ -123,7 +123,7 @@ namespace Solitaire
 			GalleryPatch.Start();
 		}
 
-		static void PreloadPersistantResources()
+		static void PreloadPersistentResources()
 		{
 			R.DeckUI.Preload();
 			R.InGame.Preload();
