@@ -86,9 +86,9 @@ namespace Solitaire
             }
 
             foreach (var kv in _groups) {
-                AchievementGroup key = kv.Value;
-                if (key.Items == null) {
-                    key.Items = new AchievementItem[0];
+                AchievementGroup group = kv.Value;
+                if (group.Items == null) {
+                    group.Items = new AchievementItem[0];
                     Debug.LogError("no items for group: " + kv.Key);
                 }
             }

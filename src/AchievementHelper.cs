@@ -27,8 +27,7 @@ namespace Solitaire
                     completeCount += ((int)onProgress.Key.Idx) - 1;
                 }
                 else {
-                    int last = group.Items.Length;
-                    completeCount += last;
+                    completeCount += group.Items.Length;
                 }
             }
 
