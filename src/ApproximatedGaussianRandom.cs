@@ -17,9 +17,9 @@ public class ApproximatedGaussianRandom
 	}
 
 	// 平均、分散を指定できる版。stdDev: 標準偏差
-	public double Next(double avg, double var)
+	public double Next(double avg, double stdDev)
 	{
-		double ret = avg + var * Next();
+		double ret = avg + stdDev * Next();
 		return ret;
 	}
 }
