@@ -27,7 +27,7 @@ namespace Solitaire
 
 		public MinMaxApproximatedGaussianDist( string raw )
 		{
-			var splited = raw.Split( new char[]{(char)','} );
+			var splited = raw.Split( new char[]{','} );
 			Avg = ParseHelper.ParseFloat( splited[0] );
 			Var = ParseHelper.ParseFloat( splited[1] );
 			Min = ParseHelper.ParseFloat( splited[2] );
@@ -81,7 +81,7 @@ namespace Solitaire
 		{
 			switch( key ) {
 			case "DailyBonusMultiplier": {
-				var splited = value.Split( new char[]{(char)','} );
+				var splited = value.Split( new char[]{','} );
 				_dailyBonusMultiplier = splited.Convert<string, int>( int.Parse ).ToArraySlow();
 				break;
 			}
