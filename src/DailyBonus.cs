@@ -63,8 +63,7 @@ public static class DailyBonus {
     if (count >= Economy.DailyBonusCount) { return 1; }
 
     _todayRequest ++;
-    int index = count;
-    return Economy.GetDailyBonusMultiplier(index);
+    return Economy.GetDailyBonusMultiplier(count);
   }
 
   #endregion

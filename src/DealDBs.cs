@@ -70,8 +70,7 @@ namespace Solitaire
         
         public static DealDB Find(DealGroup group)
         {
-            var db = Each().FindOrDefault(x => x.Group == group, null);
-            return db;
+            return Each().FindOrDefault(x => x.Group == group, null);
         }
 
         public static Deal Find(DealKey key)
@@ -81,8 +80,7 @@ namespace Solitaire
             }
             var db = Find(key.Group);
             if (db == null) return null;
-            var deal = db.Find(key.Seed);
-            return deal;
+            return db.Find(key.Seed);
         }
 
         public static IEnumerable<DealDB> Each()

@@ -45,8 +45,7 @@ namespace Solitaire
         /// </summary>
         public static DealKey ChooseNewDealAndApply(DrawRule rule)
         {
-            var key = ChooseAndApply(rule);
-            return key;
+            return ChooseAndApply(rule);
         }
     }
 }

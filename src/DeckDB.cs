@@ -30,8 +30,7 @@ public static class DeckDB {
 
   [CanBeNull]
   public static DeckData Find(DeckId deckId) {
-    DeckData deck = _dict.GetOrDefault(deckId);
-    return deck;
+    return _dict.GetOrDefault(deckId);
   }
 
   [CanBeNull]

@@ -17,8 +17,7 @@ namespace Solitaire
 
 		public static string HashUintStr(string str)
 		{
-			var num = Hash(str);
-			return ((uint)num).ToString("X");
+			return ((uint)Hash(str)).ToString("X");
 		}
 	}
 }
