@@ -97,15 +97,15 @@ public static class DeckGasha
 	public static bool CanBuyGashaWithCoin()
 	{
 		return Wallet.CanBuyDeckGasha()
-		&&     HasAtLeastOneCanditate();
+		&&     HasAtLeastOneCandidate();
 	}
 
 	public static bool IsAllItemCollected()
 	{
-		return !HasAtLeastOneCanditate();
+		return !HasAtLeastOneCandidate();
 	}
 
-	static bool HasAtLeastOneCanditate()
+	static bool HasAtLeastOneCandidate()
 	{
 		foreach ( var deck in DeckDB.Each() )
 		{
@@ -190,8 +190,8 @@ public static class DeckGasha
 		   result = new Result();
 		   return false;
 		}
-		bool justDeckWithItem = String.IsNullOrEmpty(key.ItemId);
-		if(justDeckWithItem)
+		bool justDeck = String.IsNullOrEmpty(key.ItemId);
+		if(justDeck)
 		{
 			result = new Result(key.DeckId);
 		}
@@ -225,7 +225,7 @@ public static class DeckGasha
 
 		if ( !deckPoolEmpty && !itemPoolEmpty )
 		{
-			var totalNum = (float) itemPool.Count + deckPool.Count * deckMod;
+			var totalNum = itemPool.Count + deckPool.Count * deckMod;
 			
 			float probOfItem = itemPool.Count / totalNum;
 			
@@ -385,11 +385,11 @@ public static class DeckGashaHelper
 			return false;
 		}
 
-		var reachedMax = DeckGasha.CanBuyGashaWithCoin();
+		var canBuyMore = DeckGasha.CanBuyGashaWithCoin();
 		OpenChestMain.PlayState playState = !skipIntro
 		                                  ? OpenChestMain.PlayState.Intro
 		                                  : OpenChestMain.PlayState.UIAppear;
-		SceneLoader.LoadOpenChest( result, playState, reachedMax );
+		SceneLoader.LoadOpenChest( result, playState, canBuyMore );
 		return true;
 	}
 }
