@@ -19,8 +19,8 @@ public class DeckItemData {
 
   public DeckItemData(CSVRow row) {
     string id = row.Get(Col.Id);
-    DeckId dec = row.GetEnum(Col.DeckId, DeckId.None);
-    Key = new DeckItemKey(dec, id);
+    DeckId deckId = row.GetEnum(Col.DeckId, DeckId.None);
+    Key = new DeckItemKey(deckId, id);
     row.AssignEnum(Col.Type, out Type);
     SpriteName = row.Get(Col.SpriteName);
     DisplayOrder = row.GetInt(Col.DisplayOrder);
