@@ -21,28 +21,28 @@ public static class DeckIdHelper
 
 	public static string Serialize( this DeckId thiz )
 	{
-		switch ((uint)thiz) {
-		case (uint)DeckId.Default:
+		switch (thiz) {
+		case DeckId.Default:
 			return "Default";
-		case (uint)DeckId.Penguin:
+		case DeckId.Penguin:
 			return "Penguin";
-		case (uint)DeckId.Ocean:
+		case DeckId.Ocean:
 			return "Ocean";
-		case (uint)DeckId.Flower:
+		case DeckId.Flower:
 			return "Flower";
-		case (uint)DeckId.HotDog:
+		case DeckId.HotDog:
 			return "HotDog";
-		case (uint)DeckId.Night:
+		case DeckId.Night:
 			return "Night";
-		case (uint)DeckId.Forest:
+		case DeckId.Forest:
 			return "Forest";
-		case (uint)DeckId.Space:
+		case DeckId.Space:
 			return "Space";
-		case (uint)DeckId.Library:
+		case DeckId.Library:
 			return "Library";
-		case (uint)DeckId.SnowTown:
+		case DeckId.SnowTown:
 			return "SnowTown";
-		case unchecked((uint)DeckId.Invalid):
+		case DeckId.Invalid:
 			return "ComingSoon";
 		default:
 			Debug.LogError( "unhandled enum: " + thiz );
@@ -52,28 +52,28 @@ public static class DeckIdHelper
 	
 	public static string SerializeLower( this DeckId thiz )
 	{
-		switch ((uint)thiz) {
-		case (uint)DeckId.Default:
+		switch (thiz) {
+		case DeckId.Default:
 			return "default";
-		case (uint)DeckId.Penguin:
+		case DeckId.Penguin:
 			return "penguin";
-		case (uint)DeckId.Ocean:
+		case DeckId.Ocean:
 			return "ocean";
-		case (uint)DeckId.Flower:
+		case DeckId.Flower:
 			return "flower";
-		case (uint)DeckId.HotDog:
+		case DeckId.HotDog:
 			return "hotdog";
-		case (uint)DeckId.Night:
+		case DeckId.Night:
 			return "night";
-		case (uint)DeckId.Forest:
+		case DeckId.Forest:
 			return "forest";
-		case (uint)DeckId.Space:
+		case DeckId.Space:
 			return "space";
-		case (uint)DeckId.Library:
+		case DeckId.Library:
 			return "library";
-		case (uint)DeckId.SnowTown:
+		case DeckId.SnowTown:
 			return "snowtown";
-		case unchecked((uint)DeckId.Invalid):
+		case DeckId.Invalid:
 			return "comingsoon";
 		default:
 			Debug.LogError( "unhandled enum: " + thiz );
