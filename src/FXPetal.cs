@@ -32,7 +32,7 @@ namespace Solitaire
 
         void Update()
         {
-            var isOnGround = transform.position.y < FXPetalBalance.WorldGrondY;
+            var isOnGround = transform.position.y < FXPetalBalance.WorldGroundY;
 
             UpdateVelocityLikes(isOnGround);
             UpdatePositionLikes();
@@ -72,7 +72,7 @@ namespace Solitaire
 
                     var drag = CalDrag(Velocity, wind, Drag);
                     var xAccel = drag.x / Mass;
-                    var yAccel = -9.8f + drag.y / Mass; // gravity
+                    var yAccel = FXPetalBalance.Gravity + drag.y / Mass;
 
                     Velocity.x += xAccel * internalDt;
                     Velocity.y += yAccel * internalDt;
@@ -81,7 +81,7 @@ namespace Solitaire
                 Velocity = Velocity.LimitAbsolute(FXPetalBalance.VelocityMax);
 
                 // update angular velocity
-                AngularVelocity += Sample.HalfSigned(3.0f);
+                AngularVelocity += Sample.HalfSigned(FXPetalBalance.AngularVelocityVariance);
             }
         }
 
@@ -99,7 +99,7 @@ namespace Solitaire
             var posX = transform.position.x;
 
             Shadow.transform.SetPosX(posX);
-            Shadow.transform.SetPosY(FXPetalBalance.WorldGrondY - .2f);
+            Shadow.transform.SetPosY(FXPetalBalance.WorldGroundY - .2f);
             Shadow.transform.SetAngle(0.0f);
             
             UpdateShadowAlpha();
@@ -110,7 +110,7 @@ namespace Solitaire
             if (_isNowFadeOut)
                 return;
 
-            float altitude = transform.position.y - FXPetalBalance.WorldGrondY;
+            float altitude = transform.position.y - FXPetalBalance.WorldGroundY;
 
             var alpha = 0.0f;
 

@@ -14,7 +14,7 @@ public static class FXPetalBalance {
   public static readonly Vector2 VelocityInitRange = new Vector2(2, 1);
   public static readonly Vector2 WindMax = new Vector2(1, 1);
   public static readonly Vector2 WindVariance = new Vector2(0.15f, 0.01f);
-  public static float WorldGrondY = -5f;
+  public static float WorldGroundY = -5f;
   public static float DestroyX = 8f;
 
   public static Vector2 Wind;

@@ -100,7 +100,7 @@ namespace Solitaire
                 StopCoroutine(_routinePetalPlay);
                 StopCoroutine(_routineButterflyHint);
 
-                FXPetalBalance.WorldGrondY = -10.0f;
+                FXPetalBalance.WorldGroundY = -10.0f;
 
                 FadeOutAllFXs();
             };
@@ -121,7 +121,7 @@ namespace Solitaire
                 _bgWater.OnScreenRotated(aspect);
 
             if (!GM.HasWin)
-                FXPetalBalance.WorldGrondY = GameBoardBound.Bottom + 1.0f;
+                FXPetalBalance.WorldGroundY = GameBoardBound.Bottom + 1.0f;
         }
 
         void Update()
