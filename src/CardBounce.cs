@@ -22,7 +22,7 @@ namespace Solitaire
     private float _delta;
     private float _groundY = -3.3f;
     private const float _normalJumpSpeed = 0.3f;  // 通常ジャンプの強さ
-    private const float _jumpAccell = 0.008f;     // ジャンプ加速度
+    private const float _jumpAccel = 0.008f;      // ジャンプ加速度
 
     private bool _isPlaying    = false;
     private bool _isFirstJump  = true;
@@ -127,7 +127,7 @@ namespace Solitaire
           {
             MoveX();
 
-            if (_posY >= _jumpAccell)
+            if (_posY >= _jumpAccel)
             {
               _posY -= _delta;
             }
@@ -144,7 +144,7 @@ namespace Solitaire
           _posY += _delta; // 上昇
           if (_delta > 0)
           {
-            _delta -= _jumpAccell;
+            _delta -= _jumpAccel;
           }
           else
           {
@@ -158,7 +158,7 @@ namespace Solitaire
           _posY -= _delta; // 下降
           if (_posY > _groundY)
           {
-            _delta += _jumpAccell;
+            _delta += _jumpAccel;
           }
           else
           {
