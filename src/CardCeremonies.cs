@@ -233,7 +233,7 @@ namespace Solitaire
 				var card = cards[i];
 				var trans = card.transform;
 				var seed = i;
-				MoveDelayedAccordingToIndex(trans, i, GetCirclePos(radius, i, _2pi / 5, -.4f + 0)).OnComplete(() => { LoopStar(trans, seed, radius, _2pi / 5); });
+				MoveDelayedAccordingToIndex(trans, i, GetCirclePos(radius, i, _2pi / 5, -.4f)).OnComplete(() => { LoopStar(trans, seed, radius, _2pi / 5); });
 			}
 		}
 

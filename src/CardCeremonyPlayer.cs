@@ -10,8 +10,7 @@ namespace Solitaire
 
 		protected override CardAndObjectCeremonyLayout MakeLayout(CeremonyKey key, ScreenAspect aspect)
 		{
-			const string c_defaultItemId = "DEFAULT_CEREMONY";
-			bool isDefault = key.ItemId == c_defaultItemId;
+			bool isDefault = key.ItemId == CardCeremonies.DefaultCeremonyItemId;
 			return CardAndObjectCeremonyLayout.MakeCard(aspect, isDefault);
 		}
 
