@@ -30,14 +30,13 @@ namespace Solitaire
 				}
 			}
 
-			CeremonyKey chosen2;
-			chosen2 = default(CeremonyKey);
+			var key = default(CeremonyKey);
 
 			var type = SampleType(deckId);
 
-			if (type == CeremonyType.Obj && SampleObj(deckId, ref chosen2)) { return chosen2; }
+			if (type == CeremonyType.Obj && SampleObj(deckId, ref key)) { return key; }
 
-			if (type == CeremonyType.Anim && SampleAnim(deckId, ref chosen2)) { return chosen2; }
+			if (type == CeremonyType.Anim && SampleAnim(deckId, ref key)) { return key; }
 
 			return SampleCard();
 		}
