@@ -19,17 +19,17 @@ namespace Solitaire
 
         public GameObject Instantiate(GameObject prefab, Transform parent)
         {
-            var obj = prefab.InstantiateToParent(parent);
-            if (obj == null) return null;
+            var instance = prefab.InstantiateToParent(parent);
+            if (instance == null) return null;
 
-            var tr = obj.transform;
+            var tr = instance.transform;
             tr.localPosition = Position.To3(Backward ? 1f : -1f);
 
             if (Scale != 0f) // @HACK
             {
                 tr.SetLocalScaleXY(Scale);
             }
-            return obj;
+            return instance;
         }
     }
 
@@ -48,20 +48,20 @@ namespace Solitaire
 
         public GameObject Instantiate(GameObject prefab, Transform parent)
         {
-            var obj = Prefab.Instantiate(prefab, parent);
-            if (obj == null) return null;
+            var instance = Prefab.Instantiate(prefab, parent);
+            if (instance == null) return null;
 
             // Scale
-            var scale = obj.transform.localScale * 0.01f;
+            var scale = instance.transform.localScale * 0.01f;
             scale.z = 1f;
-            obj.transform.localScale = scale;
+            instance.transform.localScale = scale;
 
             // Loop
             if (Loop)
             {
-                obj.AddComponent<GAFSimpleLoop>();
+                instance.AddComponent<GAFSimpleLoop>();
             }
-            return obj;
+            return instance;
         }
     }
 
