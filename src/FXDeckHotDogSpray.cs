@@ -29,9 +29,9 @@ namespace Solitaire
 
 		private void PlayShoot(bool ketchup)
 		{
-			var go = PrefabShoot.InstantiateToParent<GAFBaseClip>(ShootRoot);
-			go.transform.SetLocalPosZ(0.01f);
-			go.SetTint(ColorHelper.ToColorFromHex(ketchup ? 0xf23127 : 0xff8600));
+			var shoot = PrefabShoot.InstantiateToParent<GAFBaseClip>(ShootRoot);
+			shoot.transform.SetLocalPosZ(0.01f);
+			shoot.SetTint(ColorHelper.ToColorFromHex(ketchup ? 0xf23127 : 0xff8600));
 		}
 
 		private IEnumerator PlayCoroutine()
