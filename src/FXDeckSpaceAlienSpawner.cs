@@ -47,8 +47,8 @@ namespace Solitaire
                 float delay = _periodSide.Next();
                 yield return new WaitForSeconds(delay);
 
-                int num = Sample.Weighted(_numWeight) + 1;
-                for(int i = 0; i != num; ++i)
+                int count = Sample.Weighted(_numWeight) + 1;
+                for(int i = 0; i != count; ++i)
                 {
                     SpawnSide();
                 }
@@ -57,7 +57,7 @@ namespace Solitaire
 
         void SpawnSide()
         {
-            var obj = _prefab.Instantiate();
+            var clip = _prefab.Instantiate();
             {
                 int dirIndex = Sample.Weighted(_posWeight);
                 Vector2 pos = Vector2.zero;
@@ -82,23 +82,23 @@ namespace Solitaire
                 }
 
 
-                var t = obj.transform;
+                var t = clip.transform;
                 t.SetParent(_volatileParent, false);
                 t.localPosition = pos.To3(29);
                 t.SetAngle(angle);
                 float scale = Random.Range(1f, 1.2f);
                 t.SetLocalScale(scale);
 
-                var comp = obj.gameObject.AddComponent<FXDeckSpaceAlien>();
+                var comp = clip.gameObject.AddComponent<FXDeckSpaceAlien>();
                 _alienOnSides.Add(comp);
             }
         }
 
         public void HideAllSides()
         {
-            foreach (var obj in _alienOnSides)
+            foreach (var alien in _alienOnSides)
             {
-                if (obj != null) obj.EscapeAndDestroy(false);
+                if (alien != null) alien.EscapeAndDestroy(false);
             }
             _alienOnSides.Clear();
         }
