@@ -70,9 +70,9 @@ namespace Solitaire
             var t = transform;
             float angleOld = t.eulerAngles.z;
             Vector2 dirOnGround = _target.position - t.position;
-            float eular = dirOnGround.EularAngleAsDeg() - 90;
-            float t2 = Time.deltaTime * 4;
-            float newAngle = Mathf.LerpAngle(angleOld, eular, t2);
+            float targetAngle = dirOnGround.EularAngleAsDeg() - 90;
+            float lerpT = Time.deltaTime * 4;
+            float newAngle = Mathf.LerpAngle(angleOld, targetAngle, lerpT);
             t.SetAngle(newAngle);
         }
         void UpdateReach()
@@ -82,9 +82,9 @@ namespace Solitaire
             // _target may removed
             if (_isReached) { return; }
 
-            Vector2 t1 = transform.position;
-            Vector2 t2 = _target.position;
-            float distSqr = (t1 - t2).sqrMagnitude;
+            Vector2 pos = transform.position;
+            Vector2 targetPos = _target.position;
+            float distSqr = (pos - targetPos).sqrMagnitude;
             if (distSqr < 0.2f)
             {
                 _isReached = true;
