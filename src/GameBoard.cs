@@ -109,7 +109,7 @@ namespace Solitaire
                 var tweenLeft = NewCeremonyTweenParent(this.transform, "CeremonyTweenLeft", new Vector2(-5, 0));
                 var tweenRight = NewCeremonyTweenParent(this.transform, "CeremonyTweenRight", new Vector2(5, 0));
 
-                if ((bool) UserSettings.IsLeftHand)
+                if (UserSettings.IsLeftHand)
                 {
                     var tmp = tweenLeft;
                     tweenLeft = tweenRight;
@@ -120,7 +120,7 @@ namespace Solitaire
                 {
                     foreach (CardGO card in Cards)
                     {
-                        CardLoc loc = core.GetCardLoc((CardKey)card);
+                        CardLoc loc = core.GetCardLoc(card);
 
                         var transform = card.transform;
 
