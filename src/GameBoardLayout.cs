@@ -9,8 +9,8 @@ namespace Solitaire
         private const float _cardIntervalH = 1.05f;
         private const float _cardIntervalV = 1.44f;
         private const float _tableauXOffset = 0.02f;
-        private const float _slot3 = 25f;
-        private const float _drawBox3 = -150f;
+        private const float _slotZ = 25f;
+        private const float _drawBoxZ = -150f;
 
         public static float TableauFirstX { get; private set; }
         public static float TableauLastX => TableauFirstX + _cardIntervalH * 6f;
@@ -44,9 +44,9 @@ namespace Solitaire
                 ReCalForWide(cam, isRightHand);
             }
 
-            RecycleSlot = StockBase.To3(_slot3);
-            DrawTouchBox = StockBase.To3(_drawBox3);
-            WasteTouchBox = WasteMid.To3(_drawBox3);
+            RecycleSlot = StockBase.To3(_slotZ);
+            DrawTouchBox = StockBase.To3(_drawBoxZ);
+            WasteTouchBox = WasteMid.To3(_drawBoxZ);
         }
 
         public static void ReCalForTall(Camera cam, bool isRightHand)
@@ -77,10 +77,10 @@ namespace Solitaire
 
         public static void ReCalForWide(Camera cam, bool isRightHand)
         {
-            float fisrtXOffset = isRightHand ? 0.1f : -0.1f;
+            float firstXOffset = isRightHand ? 0.1f : -0.1f;
             float extraShiftTableauX = isRightHand ? 0.5f : -0.5f;
 
-            TableauFirstX = GameBoardBound.CenterX + fisrtXOffset - _cardIntervalH * (3 + extraShiftTableauX);
+            TableauFirstX = GameBoardBound.CenterX + firstXOffset - _cardIntervalH * (3 + extraShiftTableauX);
             TableauBaseY = GameBoardBound.Top - 0.72f - 0.13f;
             for (int i = 0; i != _tableauBases.Length; ++i)
             {
@@ -115,7 +115,7 @@ namespace Solitaire
 
         public static Vector3 TableauSlot(TableauIdx tableauIdx)
         {
-            return Tableau(tableauIdx).To3(_slot3);
+            return Tableau(tableauIdx).To3(_slotZ);
         }
 
         public static Vector2 Found(FoundIdx foundIdx)
@@ -135,7 +135,7 @@ namespace Solitaire
 
         public static Vector3 FoundSlot(FoundIdx foundIdx)
         {
-            return _foundBases[foundIdx.ToValue()].To3(_slot3);
+            return _foundBases[foundIdx.ToValue()].To3(_slotZ);
         }
 
         public static Vector3 Stock(PileIdx pileIdx)
@@ -162,7 +162,7 @@ namespace Solitaire
 
             int numOfAboveCards = totalCards - (int)pileIdx - 1;
 
-            return WasteFromTop(numOfAboveCards).To3(_slot3 - (int)pileIdx);
+            return WasteFromTop(numOfAboveCards).To3(_slotZ - (int)pileIdx);
         }
     }
 }
