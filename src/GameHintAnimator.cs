@@ -84,9 +84,9 @@ namespace Solitaire
                     var key = keys[i];
                     var loc = gc.GetCardLoc(key);
                     var startPos = layout.GetPos(loc);
-                    var idi = loc.PileIdx;
+                    var pileIdx = loc.PileIdx;
 
-                    var off = (int) idi - (int) fromCardPileIdx;
+                    var off = (int) pileIdx - (int) fromCardPileIdx;
                     var endPos2 = endPos;
                     endPos2.y += (off)*-0.53f;
                     AddCardMoveHintAnimation(key, startPos, endPos2, -off);

@@ -45,13 +45,13 @@ namespace Solitaire
 			if( ! Input.mousePresent ) return;
 
 			var mousePos = Input.mousePosition;
-			var mousePos2 = WorldCamera.ScreenToWorldPoint( mousePos );
+			var mouseWorldPos = WorldCamera.ScreenToWorldPoint( mousePos );
 			if( Input.GetMouseButtonDown(0) )
-				OnTouchBegan( mousePos2 );
+				OnTouchBegan( mouseWorldPos );
 			else if( Input.GetMouseButtonUp(0) )
-				OnTouchEnded( mousePos2 );
+				OnTouchEnded( mouseWorldPos );
 			else
-				OnTouchMoved( mousePos2 );
+				OnTouchMoved( mouseWorldPos );
 		}
 
 		public void ForceCancelTouch()
