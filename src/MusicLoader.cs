@@ -25,7 +25,7 @@ namespace Solitaire
         public int Find(AudioHash hash)
         {
             int x;
-            return _loaded.TryGetValue(hash, out x) ? x : -1;
+            return _loaded.TryGetValue(hash, out x) ? x : SoundResourceManager.InvalidMusic;
         }
         
         public void LoadAsync(AudioUrl url, bool warnLoading = true)

@@ -23,14 +23,14 @@ namespace Solitaire
         public void PlayMusic(AudioHash hash, float volume)
         {
             var id = SoundResourceManager.FindMusic(hash);
-            if (id == -1) return;
+            if (id == SoundResourceManager.InvalidMusic) return;
             ANAMusic.play(id, volume, false);
         }
 
         public void PlayMusicFadeOnSceneLoad(AudioHash hash, float volume)
         {
             var musicId = SoundResourceManager.FindMusic(hash);
-            if (musicId == -1) return;
+            if (musicId == SoundResourceManager.InvalidMusic) return;
 
             // 실행 중인 애니매이션 중단
             DOTween.Kill(MakeTweenId(musicId));
