@@ -23,9 +23,9 @@ namespace Solitaire
         private const float _tomatoZLevel = -50f;
         private const float _sprayZLevel = -30f;
 
-        private const float _effectVolumnHotDogFlying = 0.4f;
-        private const float _effectVolumnHotDogHit = 0.35f;
-        private const float _effectVolumnTomatoFlying = 0.15f;
+        private const float _effectVolumeHotDogFlying = 0.4f;
+        private const float _effectVolumeHotDogHit = 0.35f;
+        private const float _effectVolumeTomatoFlying = 0.15f;
         private const float _effectVolumeTomatoHit = 0.4f;
 
         public FXDeckHotDogSpray PrefabSpray;
@@ -79,7 +79,7 @@ namespace Solitaire
 
             if (_hasPopcorn)
             {
-                var hill = (GameObject)PrefabHill.InstantiateToParent(GM.BoardRoot);
+                var hill = PrefabHill.InstantiateToParent(GM.BoardRoot);
                 var groundBg = hill.AddComponent<FXGround>();
                 groundBg.HideOnCeremonyStart = true;
                 hill.transform.SetLocalPosZ(_hillZLevel);
@@ -87,28 +87,25 @@ namespace Solitaire
 
             Init();
 
-            var core = Core;
             var listener = new GameCoreEventListenerWithAction();
             listener.OnMove = OnCardMove;
             listener.OnRecycle = (x) => ResetCountForHint();
             listener.OnDraw = (x) => ResetCountForHint();
             listener.OnUndo = (x) => ResetCountForHint();
-            core.AddEventListener(listener);
+            Core.AddEventListener(listener);
         }
 
         private void Init()
         {
             if (_hasSpray)
             {
-                var sprayParent = new GameObject("SprayParent");
-                _sprayParent = sprayParent.transform;
+                _sprayParent = new GameObject("SprayParent").transform;
                 _sprayParent.SetParent(VolatileParent);
             }
 
             if (_hasPopcorn)
             {
-                var popcornParent = new GameObject("PopcornParent");
-                _popcornParent = popcornParent.transform;
+                _popcornParent = new GameObject("PopcornParent").transform;
                 _popcornParent.SetParentAndLocalPos(VolatileParent, Vector2.zero.To3(_popcornZLevel));
             }
 
@@ -212,11 +209,11 @@ namespace Solitaire
             var angleY = _victimFlip ? 0f : 180f;
             t.SetLocalAngleY(angleY);
 
-            t.SetLocalAngle(_tomatoZLevel);
+            t.SetLocalAngle(-50f);
             t.localPosition = startPos.To3(_victimZLevel);
             t.DOLocalJump(endPos.To3(_victimZLevel), power, 1, duration).SetEase(Ease.InQuad);
             t.DOLocalRotate(new Vector3(0, angleY, 50), duration);
-            SoundPlayer.PlaySE(_seHotDogFlying, _effectVolumnHotDogFlying);
+            SoundPlayer.PlaySE(_seHotDogFlying, _effectVolumeHotDogFlying);
             yield return new WaitForSeconds(duration);
 
             if (_isVictimShooted)
@@ -303,7 +300,7 @@ namespace Solitaire
             t.DOLocalJump(endPos, 0.4f, 1, 0.7f).SetEase(Ease.InQuad);
             t.SetLocalAngle(-180f);
             t.DOLocalRotate(new Vector3(0, angleY, 0), 0.7f);
-            SoundPlayer.PlaySE(_seTomatoFlying, _effectVolumnTomatoFlying);
+            SoundPlayer.PlaySE(_seTomatoFlying, _effectVolumeTomatoFlying);
             yield return new WaitForSeconds(0.7f);
 
             _tomato.ToMovie().gotoAndPlay(0);
@@ -394,7 +391,7 @@ namespace Solitaire
                 return;
             }
 
-            var spray = (FXDeckHotDogSpray)PrefabSpray.InstantiateToParent(_sprayParent);
+            var spray = PrefabSpray.InstantiateToParent(_sprayParent);
             _sprayPosZ += -0.1f;
             spray.transform.localPosition = touchPos.To3(_sprayPosZ);
             spray.Play();
@@ -429,11 +426,11 @@ namespace Solitaire
             var t = _victim.transform;
             t.DOKill();
 
-            var shoot = (GAFBaseClip)PrefabShooting.InstantiateToParent(VolatileParent);
+            var shoot = PrefabShooting.InstantiateToParent(VolatileParent);
             var shootPos = t.localPosition;
             shootPos.z = -111f;
             shoot.transform.localPosition = shootPos;
-            SoundPlayer.PlaySE(_seHotDogHit, _effectVolumnHotDogHit);
+            SoundPlayer.PlaySE(_seHotDogHit, _effectVolumeHotDogHit);
             yield return new WaitForSeconds(0.1f);
 
             var posX = !_victimFlip ? shootPos.x + Random.Range(2f, 5f) : shootPos.x - Random.Range(2f, 5f);
