@@ -17,8 +17,6 @@ namespace Solitaire
 
     private readonly List<SpriteRenderer> _stars = new List<SpriteRenderer>(_starCnt);
 
-    public GameModSpace() { }
-
     #region Antenna
 
     private void SpawnAntenna()
@@ -69,7 +67,7 @@ namespace Solitaire
       var spaceManMusic = this.InstantiateGAF("ani_15space-fx-spaceman_music_baked", spaceManTransform);
       spaceManMusic.transform.localPosition = new Vector3(-0.2f, 0.74f, -0.1f);
 
-      base.StartCoroutine(Loop(17, new System.Action(() => PlaySpaceMan(spaceMan, spaceManMusic))));
+      base.StartCoroutine(Loop(17, () => PlaySpaceMan(spaceMan, spaceManMusic)));
       base.StartCoroutine(LoopTouch(spaceManTransform, 0.6f, () => PlaySpaceMan(spaceMan, spaceManMusic), 0, 0.6f));
     }
 
@@ -85,8 +83,8 @@ namespace Solitaire
 
     #region Stars
 
-    private static readonly Color _starColorViolet = new Color32(176, 155, 132, 255);
-    private static readonly Color _starColorYellow = new Color32(110, 63, 169, 255);
+    private static readonly Color _starColorYellow = new Color32(176, 155, 132, 255);
+    private static readonly Color _starColorViolet = new Color32(110, 63, 169, 255);
 
     private void SpawnStars()
     {
@@ -133,7 +131,7 @@ namespace Solitaire
 
     private static void BlingStar(SpriteRenderer star, Sprite blingSprite)
     {
-      var bling = UnityExtensionMethods.CreateGO(blingSprite, "Bling");
+      var bling = blingSprite.CreateGO("Bling");
       bling.color = star.color * 1.3F;
 
       var blingT = bling.transform;
@@ -147,10 +145,10 @@ namespace Solitaire
 
     private static SpriteRenderer SpawnStar(Sprite sprite, int i)
     {
-      var star = UnityExtensionMethods.CreateGO(sprite, "Star");
+      var star = sprite.CreateGO("Star");
 
       var isYellow = (i % 5) < 2;
-      star.color = isYellow ? _starColorViolet : _starColorYellow;
+      star.color = isYellow ? _starColorYellow : _starColorViolet;
       star.DOFadeIn(0.5f);
 
       var starT = star.transform;
@@ -213,7 +211,7 @@ namespace Solitaire
       var target = usePlanet1 ? this.Planets.Planet1 : this.Planets.Planet2;
 
       var vTarget = (Vector2)(target.position - position);
-      var rtod = vTarget.EularAngleAsDeg();
+      var targetAngle = vTarget.EularAngleAsDeg();
       const int angleErr = 90;
       var aMax = 81;
       var ap = UnityEngine.Random.Range(0, 9);
@@ -223,7 +221,7 @@ namespace Solitaire
       var rocketT = rocket.transform;
       rocketT.SetParent(this.VolatileParent, false);
       rocketT.position = position;
-      rocketT.SetAngle(rtod - angleErr + aMax);
+      rocketT.SetAngle(targetAngle - angleErr + aMax);
       rocketT.Translate(Vector2.up * 0.3f);
 
       var planetRocket = rocketT.gameObject.AddComponent<FXDeckSpaceRocket>();
