@@ -135,7 +135,7 @@ namespace Solitaire
 
 		private IEnumerator PlaySpotLight(Transform parent)
 		{
-			yield return new WaitForSeconds(_zCeremonyHole);
+			yield return new WaitForSeconds(3f);
 			var light = PrefabSpotLight.InstantiateToParent(parent);
 			light.transform.SetLocalPosY(8);
 		}
@@ -295,9 +295,9 @@ namespace Solitaire
 			_fire = PrefabFire.InstantiateToParent<GAFBaseClip>(_hill.transform);
 			_fire.transform.localPosition = new Vector3(0f, 0.6f, _zFire);
 			yield return new WaitForEndOfFrame();
-			GAFHelper.PlayLoopSequence(_fire.ToMovie(), "steady");
+			_fire.ToMovie().PlayLoopSequence("steady");
 			_fire.addTrigger(x => { _isBurning = true; }, 8);
-			_fire.addTrigger(x => { _isBurning = false; GAFHelper.PlayLoopSequence(x.ToMovie(), "steady"); }, 21);
+			_fire.addTrigger(x => { _isBurning = false; x.ToMovie().PlayLoopSequence("steady"); }, 21);
 		}
 
 		private IEnumerator PlayRabbit()

@@ -94,11 +94,11 @@ namespace Solitaire
 
         void InitWorm()
         {
-            var doorBook = UnityExtensionMethods.CreateGO(this.SpritebBookDown2, "BookDown2");
+            var doorBook = this.SpritebBookDown2.CreateGO("BookDown2");
             doorBook.transform.SetParent(this.Root.transform);
             doorBook.transform.localPosition = new Vector3(-2.66f, 1.08f, _zBook);
 
-            var doorHole = UnityExtensionMethods.CreateGO(this.SpriteDoorHole, "doorhole");
+            var doorHole = this.SpriteDoorHole.CreateGO("doorhole");
             doorHole.transform.SetParent(this.Root.transform);
             doorHole.transform.localPosition = new Vector3(0.94f, 2.72f, 1.02f);
 
@@ -121,7 +121,7 @@ namespace Solitaire
 
         void InitFrame()
         {
-            var pic = UnityExtensionMethods.CreateGO(this.SpriteBookUp, "BookUp");
+            var pic = this.SpriteBookUp.CreateGO("BookUp");
             pic.transform.SetParent(this.Root.transform);
             pic.transform.localPosition = new Vector3(-1.99f, 2.74f, _zBook);
 
@@ -187,7 +187,7 @@ namespace Solitaire
 
         void InitFairyRead()
         {
-            var bookDown = UnityExtensionMethods.CreateGO(this.SpritebBookDown1, "BookDown1");
+            var bookDown = this.SpritebBookDown1.CreateGO("BookDown1");
             bookDown.transform.SetParent(this.Root.transform);
             bookDown.transform.localPosition = new Vector3(1.36f, 1.08f, _zBook);
 

@@ -134,13 +134,13 @@ public class GameModNight : GameMod {
         _drinking = PrefabDrinkingSheep.InstantiateToParent(_hill.transform);
         _drinking.transform.localPosition = new Vector3(0.74f, 0.42f, -0.02f);
         _drinking.addTrigger(x => {
-            GAFHelper.ToMovie(_drinking).PlayLoopSequence("drink");
+            _drinking.ToMovie().PlayLoopSequence("drink");
         }, 42);
         StartCoroutine(WalkingSheepRoutine());
     }
 
     IEnumerator SheepCrying() {
-        var movie = GAFHelper.ToMovie(_drinking);
+        var movie = _drinking.ToMovie();
         if (movie.GetCurrentSequenceName() == "maaa") yield break;
         movie.PlayOnceSequence("maaa");
         yield return new WaitForSeconds(1.3f);
