@@ -41,7 +41,7 @@ namespace Solitaire
 
         public FXDeckPenguinFootPrints FootPrints;
 
-        private FXDeckPenguinLostSpawner _penguinLostspawner;
+        private FXDeckPenguinLostSpawner _penguinLostSpawner;
         private FXDeckPenguinHighSpawner _penguinHighSpawner;
         private FXDeckPenguinShySpawner _penguinShySpawner;
 
@@ -67,8 +67,8 @@ namespace Solitaire
 
             if (HasEffect("penguin_effect_lost"))
             {
-                _penguinLostspawner = new FXDeckPenguinLostSpawner(this);
-                StartCoroutine(_penguinLostspawner.Play(_balance.PenguinLost));
+                _penguinLostSpawner = new FXDeckPenguinLostSpawner(this);
+                StartCoroutine(_penguinLostSpawner.Play(_balance.PenguinLost));
             }
 
             if (HasEffect("penguin_effect_shy"))
@@ -96,7 +96,7 @@ namespace Solitaire
             FootPrints.Stop();
             if (_penguinHighSpawner != null) _penguinHighSpawner.Stop();
             if (_penguinShySpawner != null) _penguinShySpawner.Stop();
-            if (_penguinLostspawner != null) _penguinLostspawner.Stop();
+            if (_penguinLostSpawner != null) _penguinLostSpawner.Stop();
 
             VolatileParent.SetGOActive(false);
         }

@@ -271,8 +271,8 @@ namespace Solitaire
             foreach(var touchPos in GameCamerasHelper.GetWorldTouchesInBoard())
             {
                 // 遊び場に被っていたらスキップ
-                bool overlapedWithCard = CheckCollider(touchPos);
-                if (overlapedWithCard) continue;
+                bool overlappedWithCard = CheckCollider(touchPos);
+                if (overlappedWithCard) continue;
                 PlaySnowball(touchPos);
             }
         }
