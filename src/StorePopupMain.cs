@@ -21,7 +21,7 @@ namespace Solitaire
 			var root = UIRoot.cur.transform;
 			popup.transform.SetParent(root, false);
 			var panel = popup.FindPanel();
-			panel.depth = 500;
+			panel.depth = UIConfig.CollectionDepth.StorePopup;
 		}
 
 		void Start()
