@@ -9,7 +9,7 @@ namespace Solitaire
         private const int _wideCameraScaleMaxLoopCount = 4;
         private const float _designTableauOppositeInterval = 10.5f;
         private const float _safetyPaddingX = 0.5f;
-        private const float _designMinimumHight = 3f;
+        private const float _designMinimumHeight = 3f;
         private const float _wideCameraScaleRoughEqualDistance = 0.0001f;
 
         private readonly GameManager _gm;
@@ -51,7 +51,7 @@ namespace Solitaire
                 {
                     float sideBarWorldWidth = HUDLayout.JustCalculateSideBarWorldWidth(_hudPanel, _uiCamera, _mainCamera);
                     float totalWidthAsDesign = _designTableauOppositeInterval + sideBarWorldWidth + _safetyPaddingX;
-                    float height = Mathf.Max(_designMinimumHight, (totalWidthAsDesign * heightWidthRatio / 2));
+                    float height = Mathf.Max(_designMinimumHeight, (totalWidthAsDesign * heightWidthRatio / 2));
                     if (_mainCamera.orthographicSize.RoughEquals(height, _wideCameraScaleRoughEqualDistance))
                     {
                         break;

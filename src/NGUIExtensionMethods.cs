@@ -83,7 +83,7 @@ namespace Solitaire
             thiz.color = color;
         }
 
-        public static void StopDragMomemtum(this UIScrollView thiz)
+        public static void StopDragMomentum(this UIScrollView thiz)
         {
             thiz.DisableSpring();
             thiz.SetCurrentMomentum(Vector2.zero, false);
@@ -112,7 +112,7 @@ namespace Solitaire
 
         public static void SetScrollToTopAndStopDragMomentum(this UIScrollView thiz, bool resetAndUpdateAnchors = false, float offset = 0)
         {
-            thiz.StopDragMomemtum();
+            thiz.StopDragMomentum();
             thiz.SetScrollToTop(resetAndUpdateAnchors, offset);
         }
 

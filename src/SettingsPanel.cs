@@ -42,9 +42,9 @@ namespace Solitaire
 			gameObject.AddComponent<UITouchFpsSmooth>();
 
 			NGUIHelper.SetOnClick(OrientationButton.BG, OnClickOrientation);
-			NGUIHelper.SetOnClick(LanguageButton.BG, OnClickLanguge);
+			NGUIHelper.SetOnClick(LanguageButton.BG, OnClickLanguage);
 
-			ConnectAllToogleAndSetValue();
+			ConnectAllToggleAndSetValue();
 			CardToggle.PleaseConfirmToggle = ConfirmChangeCardToggle;
 
 			// appendix
@@ -81,7 +81,7 @@ namespace Solitaire
 			SyncInfo.OnAccessKeyChanged -= RefreshInfo;
 		}
 
-		private void ConnectAllToogleAndSetValue()
+		private void ConnectAllToggleAndSetValue()
 		{
 			ConnectToggleAndSetValue(CardToggle, () => UserSettings.DrawNum.Is1(), SetCard);
 			ConnectToggleAndSetValue(HandToggle, () => UserSettings.IsLeftHand, SetHand);
@@ -239,7 +239,7 @@ namespace Solitaire
 			Urls.OpenStoreReview();
 		}
 
-		void OnClickLanguge()
+		void OnClickLanguage()
 		{
 			SettingsLanguagePopup.Open (LanguageButton.SetLabel);
 		}
