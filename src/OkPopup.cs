@@ -23,14 +23,14 @@ namespace Solitaire
 
         public static OkPopup Open(string message)
         {
-            var obj = R.UI.InstantiateOkPopup();
+            var popup = R.UI.InstantiateOkPopup();
 
             var root = UIRoot.cur;
-            obj.transform.SetParent(root.transform, false);
+            popup.transform.SetParent(root.transform, false);
 
-            obj.SetMessage(message);
-            DOTweenCustom.AppearScale(obj.Container, 0.3f).SetUpdate(true);
-            return obj;
+            popup.SetMessage(message);
+            DOTweenCustom.AppearScale(popup.Container, 0.3f).SetUpdate(true);
+            return popup;
         }
 
         void Awake()

@@ -400,10 +400,10 @@ namespace Solitaire
 
             if (ScreenAspectHandler.IsWide())
             {
-                var obj = Tada.transform.parent;
-                var x = obj.localPosition.x;
-                obj.SetLocalPosX(0);
-                obj.DOLocalMoveX(x, 0.5f).SetDelay(1);
+                var tadaParent = Tada.transform.parent;
+                var x = tadaParent.localPosition.x;
+                tadaParent.SetLocalPosX(0);
+                tadaParent.DOLocalMoveX(x, 0.5f).SetDelay(1);
             }
         }
 

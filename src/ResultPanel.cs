@@ -111,11 +111,11 @@ namespace Solitaire
 
             int signageDiff = (int)CeremonyContent.SlideCoin.Signage.Diff;
 
-            int num = (signageDiff < 50) ? ((signageDiff < 30) ? 5 : 8) : 12;
+            int coinCount = (signageDiff < 50) ? ((signageDiff < 30) ? 5 : 8) : 12;
 
             CeremonyContent.SlideCoin.PlayIncrease(0.5f);
 
-            StartCoroutine(CoroutineCoinEffect(srcTrans, num, 0.03f));
+            StartCoroutine(CoroutineCoinEffect(srcTrans, coinCount, 0.03f));
         }
 
         IEnumerator CoroutineCoinEffect(Transform srcTrans, int count, float interval)

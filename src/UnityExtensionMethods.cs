@@ -90,8 +90,8 @@ namespace Solitaire
 		public static void DestroyAllComponent<T>(this GameObject thiz) where T : Component
 		{
 			var comps = thiz.GetComponents<T>();
-			foreach (var _comp in comps)
-				UnityEngine.Object.Destroy(_comp);
+			foreach (var comp in comps)
+				UnityEngine.Object.Destroy(comp);
 		}
 
 		static public void DestroyAllComponent<T>(this Component thiz) where T : Component

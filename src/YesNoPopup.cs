@@ -26,12 +26,12 @@ namespace Solitaire
 
         public static YesNoPopup Open()
         {
-            var obj = R.UI.InstantiateYesNoPopup();
+            var popup = R.UI.InstantiateYesNoPopup();
 
             var root = UIRoot.cur;
-            obj.transform.SetParent(root.transform, false);
-            DOTweenCustom.AppearScale(obj.Container, 0.3f).SetUpdate(true);
-            return obj;
+            popup.transform.SetParent(root.transform, false);
+            DOTweenCustom.AppearScale(popup.Container, 0.3f).SetUpdate(true);
+            return popup;
         }
 
         void Awake()
