@@ -58,11 +58,7 @@ namespace Solitaire
 
         public MiniGOPool(int capacity, Transform root, Func<T> creator)
         {
-            _pool = new MiniGOPool(capacity, root, () =>
-            {
-                T val = creator();
-                return val.gameObject;
-            });
+            _pool = new MiniGOPool(capacity, root, () => creator().gameObject);
         }
 
         public T PullOrCreate()

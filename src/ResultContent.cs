@@ -17,8 +17,7 @@ namespace Solitaire
 
         void Start()
         {
-            var btns = NextButtons;
-            NGUIHelper.AddOnClick(btns.Next, TransferToPlayButtons);
+            NGUIHelper.AddOnClick(NextButtons.Next, TransferToPlayButtons);
         }
 
         void OnEnable()

@@ -247,7 +247,7 @@ namespace Solitaire
 
         Tweener TweenBubbleWidth(int endValue, float dur)
         {
-            return DOTween.To(x => SpeechBubble.width = (int)x, (float)SpeechBubble.width, endValue, dur)
+            return DOTween.To(x => SpeechBubble.width = (int)x, SpeechBubble.width, endValue, dur)
                           .SetId(SpeechBubble);
         }
 

@@ -12,7 +12,7 @@ namespace Solitaire
         /// <summary> UserSettings에 등록된 방향 설정을 적용합니다. </summary>
         public static void ApplyUserSettings()
         {
-            Apply((UserOrient)UserSettings.Orientation);
+            Apply(UserSettings.Orientation);
         }
 
         private static ScreenOrientation OrientationForUserSetting(UserOrient orient)

@@ -9,8 +9,7 @@ namespace Solitaire
 
         private static string MakeShareUrl(string url, string messageToShow)
         {
-            var c = WWW.EscapeURL(messageToShow);
-            return SB.Inst.Append("https://twitter.com/intent/tweet?status=").Append(c).Append("+").Append(url).ToString();
+            return SB.Inst.Append("https://twitter.com/intent/tweet?status=").Append(WWW.EscapeURL(messageToShow)).Append("+").Append(url).ToString();
         }
 
         public static bool Open(string url, string messageToShow, Action<bool> onClose)
