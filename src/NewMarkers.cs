@@ -76,7 +76,7 @@ namespace Solitaire
       foreach (var dd in DeckDB.Each())
       {
         GalleryUnlock.Delete((DeckId)dd);
-        for (int i = 0; i != 3; ++i)
+        for (int i = 0; i != GalleryConst.FramePerDeck; ++i)
         {
           GalleryFrame.Delete(new GalleryFrameKey((DeckId)dd, i));
         }
