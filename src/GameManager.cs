@@ -853,7 +853,7 @@ namespace Solitaire {
 			UIRoot root = UIRoot.cur;
 			if (root != null) {
 				FXWinning	fx = R.InGame.InstantiateFXWinning();
-				fx.FindPanel().depth = 300;
+				fx.FindPanel().depth = UIConfig.InGameDepth.FXWinning;
 				fx.transform.SetParent(root.transform, false);
 			}
 

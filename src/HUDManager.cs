@@ -116,7 +116,7 @@ namespace Solitaire
             var resultPanel = R.HUD.PullResultPanel();
             resultPanel.transform.SetParent(_rootTrans, false);
             var panel = resultPanel.FindPanel();
-            panel.depth = 35;
+            panel.depth = UIConfig.InGameDepth.Result;
             resultPanel.SetGOActive(true);
             resultPanel.Show(result, DeckGasha.CanBuyGashaWithCoin());
             resultPanel.PlayIntro();
@@ -151,7 +151,7 @@ namespace Solitaire
                 _settingsPanel = R.UI.PullSettingsPanel();
                 UIPanel panel = _settingsPanel.FindPanel();
                 panel.transform.SetParent(_rootTrans, false);
-                panel.depth = 200;
+                panel.depth = UIConfig.InGameDepth.Setting;
                 panel.ResetAnchors();
                 _settingsPanel.SetGOActive(true);
             }
