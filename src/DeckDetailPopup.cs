@@ -42,9 +42,9 @@ namespace Solitaire
 				Debug.LogError("trying to open null");
 				return;
 			}
-			DeckDetailPopup deckDetailPopup = DeckDetailPopup.InstantiatePopup((DeckId)deckData);
+			DeckDetailPopup deckDetailPopup = DeckDetailPopup.InstantiatePopup(deckData);
 			deckDetailPopup.transform.SetParent(UIRoot.cur.transform, false);
-			deckDetailPopup.ShowDeck((DeckId)deckData, onClickBuyNow);
+			deckDetailPopup.ShowDeck(deckData, onClickBuyNow);
 			deckDetailPopup.StartTween();
 		}
 
@@ -63,12 +63,9 @@ namespace Solitaire
 
 		private void Awake()
 		{
-			CloseButton.SetOnClick(new Action(this.Close));
-			BG.SetOnClick(new Action(this.Close));
-			DeckId deckId = DeckId.Space;
-			string elementId = "space_effect_communicator";
-			DeckItemKey deckItemKey = new DeckItemKey(deckId, elementId);
-			DeckItemData data = DeckDB.Find(deckItemKey);
+			CloseButton.SetOnClick(this.Close);
+			BG.SetOnClick(this.Close);
+			DeckItemData data = DeckDB.Find(new DeckItemKey(DeckId.Space, "space_effect_communicator"));
 			this.ShowItem(data, null);
 		}
 
@@ -84,9 +81,9 @@ namespace Solitaire
 
 		private static string MakeItemDesc(DeckItemData data)
 		{
-			string text = DeckText.AppearCondition(data.AppearConditionTxt);
-			string text2 = DeckText.ItemDesc(data.Id);
-			return text2 + "\n\n" + GameText.Get("deckdetail_appear_when_prefix") + text;
+			string appearCondition = DeckText.AppearCondition(data.AppearConditionTxt);
+			string itemDesc = DeckText.ItemDesc(data.Id);
+			return itemDesc + "\n\n" + GameText.Get("deckdetail_appear_when_prefix") + appearCondition;
 		}
 
 		private void ShowPrice(string sku)
@@ -110,12 +107,12 @@ namespace Solitaire
 			{
 				this.FillLockedItemMessage(data.DeckId);
 			}
-			bool flag = DeckBuyNow.CanBuyItem(data);
+			bool canBuy = DeckBuyNow.CanBuyItem(data);
 			if (BottomBar != null)
 			{
-				BottomBar.SetGOActive(flag);
+				BottomBar.SetGOActive(canBuy);
 			}
-			if (flag)
+			if (canBuy)
 			{
 				this.ShowPrice("buynow.item");
 				BuyButton.SetOnClick(delegate
@@ -134,12 +131,12 @@ namespace Solitaire
 			DescText.text = DeckText.DeckDesc(deck);
 			DeckTopbar.SetGOActive(true);
 			LockedItemMessage.SetGOActive(false);
-			bool flag = DeckBuyNow.CanBuyDeck(deck);
+			bool canBuy = DeckBuyNow.CanBuyDeck(deck);
 			if (BottomBar != null)
 			{
-				BottomBar.SetGOActive(flag);
+				BottomBar.SetGOActive(canBuy);
 			}
-			if (flag)
+			if (canBuy)
 			{
 				this.ShowPrice("buynow.item");
 				BuyButton.SetOnClick(delegate
@@ -174,26 +171,26 @@ namespace Solitaire
 		{
 			Desc.ResetAndUpdateAnchors();
 			LockedItemMessage.ResetAndUpdateAnchors();
-			int num = 0;
+			int popupHeight = 0;
 			if (BottomBar != null && BottomBar.IsGOActiveSelf())
 			{
 				BottomBar.ResetAndUpdateAnchors();
-				num = Desc.height + 326;
+				popupHeight = Desc.height + 326;
 			}
 			else
 			{
-				num = Desc.height + 210;
+				popupHeight = Desc.height + 210;
 				if (LockedItemMessage.IsGOActiveSelf())
 				{
-					num += 30;
+					popupHeight += 30;
 					if (deckId == DeckId.Space)
 					{
-						num += 96;
+						popupHeight += 96;
 					}
 				}
 			}
-			Popup.height = num;
-			Popup.transform.SetLocalPosY(num / 2);
+			Popup.height = popupHeight;
+			Popup.transform.SetLocalPosY(popupHeight / 2);
 		}
 	}
 }

@@ -11,8 +11,8 @@ namespace Solitaire
 		public void Show(DeckId deck)
 		{
 			this.Title.text = DeckText.DeckName(deck);
-			R.Deck.UIAtlasLoader uIAtlas = R.DeckLoad.UIAtlas(deck);
-			this.Cover.sprite2D = uIAtlas.GetPopupCover();
+			R.Deck.UIAtlasLoader atlasLoader = R.DeckLoad.UIAtlas(deck);
+			this.Cover.sprite2D = atlasLoader.GetPopupCover();
 		}
 	}
 }

@@ -14,9 +14,9 @@ namespace Solitaire
 		public void Show(DeckItemData data)
 		{
 			this.Title.text = DeckText.ItemName(data.Id);
-			R.Deck.UIAtlasLoader uIAtlas = R.DeckLoad.UIAtlas(data.DeckId);
-			this.Icon.sprite2D = uIAtlas.GetItemIcon(data.SpriteName);
-			this.Frame.sprite2D = uIAtlas.GetItemFrame();
+			R.Deck.UIAtlasLoader atlasLoader = R.DeckLoad.UIAtlas(data.DeckId);
+			this.Icon.sprite2D = atlasLoader.GetItemIcon(data.SpriteName);
+			this.Frame.sprite2D = atlasLoader.GetItemFrame();
 		}
 	}
 }
