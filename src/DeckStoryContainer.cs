@@ -73,10 +73,10 @@ namespace Solitaire
 			i = 0;
 			while (i < Contents.Length)
 			{
-				int num = (_curPageNum - 1) * Contents.Length + i;
-				if (num < _textSplits.Length)
+				int textIndex = (_curPageNum - 1) * Contents.Length + i;
+				if (textIndex < _textSplits.Length)
 				{
-					Contents[i].text = _textSplits[num];
+					Contents[i].text = _textSplits[textIndex];
 				}
 				else
 				{
@@ -100,36 +100,36 @@ namespace Solitaire
 		{
 			this._curPageNum = 1;
 			this._lastPageNum = 0;
-			string text = origText.Trim();
-			List<string> list = new List<string>();
-			if (!text.IsEmpty())
+			string restText = origText.Trim();
+			List<string> splits = new List<string>();
+			if (!restText.IsEmpty())
 			{
-				while (text.Length > 0)
+				while (restText.Length > 0)
 				{
 					UILabel[] contents = Contents;
 					for (int i = 0; i < contents.Length; i++)
 					{
 						UILabel uiLabel = contents[i];
-						uiLabel.text = text;
+						uiLabel.text = restText;
 						string processedText = uiLabel.processedText;
 						string extraText = uiLabel.extraText;
 						if (extraText.IsEmpty())
 						{
-							list.Add(processedText);
-							text = string.Empty;
+							splits.Add(processedText);
+							restText = string.Empty;
 						}
 						else
 						{
 							string lastWord = this.GetLastWord(processedText);
 							if (lastWord.Length < 10 && MyLang.Get() != SystemLanguage.Japanese)
 							{
-								list.Add(processedText.Substring(0, processedText.Length - lastWord.Length));
-								text = (lastWord + extraText).Trim();
+								splits.Add(processedText.Substring(0, processedText.Length - lastWord.Length));
+								restText = (lastWord + extraText).Trim();
 							}
 							else
 							{
-								list.Add(processedText);
-								text = extraText;
+								splits.Add(processedText);
+								restText = extraText;
 							}
 						}
 					}
@@ -139,7 +139,7 @@ namespace Solitaire
 						break;
 					}
 				}
-				this._textSplits = list.ToArray();
+				this._textSplits = splits.ToArray();
 			}
 			else
 			{

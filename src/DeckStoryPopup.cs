@@ -14,7 +14,7 @@ namespace Solitaire
 
 		private void Awake()
 		{
-			BG.SetOnClick(new Action(this.Close));
+			BG.SetOnClick(this.Close);
 		}
 
 		public void Close()
@@ -25,10 +25,10 @@ namespace Solitaire
 		public void Show(DeckItemKey itemToShow)
 		{
 			this._showingItem = itemToShow;
-			bool flag = ScreenAspectHandler.IsTall();
-			ContainerTall.SetGOActive(flag);
-			ContainerWide.SetGOActive(!flag);
-			if (flag)
+			bool isTall = ScreenAspectHandler.IsTall();
+			ContainerTall.SetGOActive(isTall);
+			ContainerWide.SetGOActive(!isTall);
+			if (isTall)
 			{
 				ContainerTall.Show(this._showingItem);
 			}
@@ -40,9 +40,9 @@ namespace Solitaire
 
 		protected override void OnScreenAspectChange(ScreenAspect aspect)
 		{
-			bool flag = aspect.IsTall();
-			ContainerTall.SetGOActive(flag);
-			ContainerWide.SetGOActive(!flag);
+			bool isTall = aspect.IsTall();
+			ContainerTall.SetGOActive(isTall);
+			ContainerWide.SetGOActive(!isTall);
 			if (this._showingItem.IsValid)
 			{
 				this.Show(this._showingItem);
