@@ -47,32 +47,32 @@ namespace Solitaire.FriendsCode
 			}
 			for (int j = 0; j != this.NumButtons.Length; j++)
 			{
-				int num = j + 1;
-				if (num == 10)
+				int digit = j + 1;
+				if (digit == 10)
 				{
-					num = 0;
+					digit = 0;
 				}
 				this.NumButtons[j].SetOnClick(delegate
 				{
-					this.OnClickNum(num);
+					this.OnClickNum(digit);
 				});
 			}
-			this.DeleteButton.SetOnClick(new Action(this.OnClickDelete));
-			this.ClearButton.SetOnClick(new Action(this.OnClickClear));
-			this.EnterButton.SetOnClick(new Action(this.OnClickEnter));
+			this.DeleteButton.SetOnClick(this.OnClickDelete);
+			this.ClearButton.SetOnClick(this.OnClickClear);
+			this.EnterButton.SetOnClick(this.OnClickEnter);
 		}
 
 		private Code BuildCode()
 		{
-			int num = 0;
+			int codeValue = 0;
 			int i = 0;
 			while (i != this._curCode.Length)
 			{
-				num *= 10;
-				num += this._curCode[i];
+				codeValue *= 10;
+				codeValue += this._curCode[i];
 				i++;
 			}
-			return (Code)num;
+			return (Code)codeValue;
 		}
 
 		private void ShowEnteredCode(int idx, int n)

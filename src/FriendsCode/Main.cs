@@ -17,15 +17,15 @@ namespace Solitaire.FriendsCode
 		{
 			this.CloseButtons.Do(delegate(UIWidget x)
 			{
-				x.SetOnClick(new Action(this.Close));
+				x.SetOnClick(this.Close);
 			});
-			this.RequestButton.SetOnClick(new Action(this.OnClickRequest));
-			this.Input.OnEnterCode += new Action<Code>(this.OnEnterCode);
+			this.RequestButton.SetOnClick(this.OnClickRequest);
+			this.Input.OnEnterCode += this.OnEnterCode;
 		}
 
 		private void OnEnable()
 		{
-			BackKeyBinder.Push(this, new Action(this.Close));
+			BackKeyBinder.Push(this, this.Close);
 		}
 
 		private void OnDisable()

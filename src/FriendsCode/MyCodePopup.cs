@@ -40,7 +40,7 @@ namespace Solitaire.FriendsCode
 			}
 			if (MyCodePopup._onReadyToShowDialog == null)
 			{
-				MyCodePopup._onReadyToShowDialog = new Action(MyCodePopup.Open);
+				MyCodePopup._onReadyToShowDialog = MyCodePopup.Open;
 			}
 			Helper.RequestGenerateWithUI(MyCodePopup._onReadyToShowDialog);
 		}
@@ -53,9 +53,9 @@ namespace Solitaire.FriendsCode
 
 		private void Awake()
 		{
-			TouchBlocker.SetOnClick(new Action(this.Close));
-			RefreshButton.SetOnClick(new Action(this.Refresh));
-			SendButton.SetOnClick(new Action(this.Send));
+			TouchBlocker.SetOnClick(this.Close);
+			RefreshButton.SetOnClick(this.Refresh);
+			SendButton.SetOnClick(this.Send);
 			CodeLabel.text = Manager.GetCodeForDisplay();
 			this.InitHiddenItem();
 			base.StartCoroutine(CoroutineUpdateExpireLabel());
@@ -63,16 +63,16 @@ namespace Solitaire.FriendsCode
 
 		private void Update()
 		{
-			bool flag = Manager.IsCodeExpired();
-			if (this._wasCodeExpired != flag)
+			bool isExpired = Manager.IsCodeExpired();
+			if (this._wasCodeExpired != isExpired)
 			{
-				this._wasCodeExpired = flag;
-				float num = (!flag) ? 1f : 0.7f;
-				CodeLabel.alpha = num;
-				CodeLabel.transform.SetLocalPosX((!flag) ? 0 : -16);
-				SendButton.alpha = num;
-				SendButton.GetComponent<BoxCollider>().enabled = !flag;
-				RefreshButton.SetGOActive(flag);
+				this._wasCodeExpired = isExpired;
+				float alpha = (!isExpired) ? 1f : 0.7f;
+				CodeLabel.alpha = alpha;
+				CodeLabel.transform.SetLocalPosX((!isExpired) ? 0 : -16);
+				SendButton.alpha = alpha;
+				SendButton.GetComponent<BoxCollider>().enabled = !isExpired;
+				RefreshButton.SetGOActive(isExpired);
 			}
 		}
 
@@ -114,22 +114,22 @@ namespace Solitaire.FriendsCode
 		private void InitHiddenItem()
 		{
 			DeckItemKey deckItemKey = this.MakeHiddenItemKey();
-			bool flag = MyDeck.HasItem(deckItemKey);
-			if (flag)
+			bool hasItem = MyDeck.HasItem(deckItemKey);
+			if (hasItem)
 			{
-				this.HiddenItemRoot.SetOnClick(new Action(this.OnClickHiddenItem));
+				this.HiddenItemRoot.SetOnClick(this.OnClickHiddenItem);
 				this.HiddenItemTitle.text = DeckText.ItemName(deckItemKey.ItemId);
 				this.HiddenItemDesc.text = GameText.Get("friends_code_hidden_item_after_unlock");
-				R.Deck.UIAtlasLoader uIAtlas = R.DeckLoad.UIAtlas(deckItemKey.DeckId);
+				R.Deck.UIAtlasLoader atlasLoader = R.DeckLoad.UIAtlas(deckItemKey.DeckId);
 				DeckItemData data = DeckDB.Find(deckItemKey);
-				this.HiddenItemIcon.sprite2D = uIAtlas.GetItemIcon(data.SpriteName);
+				this.HiddenItemIcon.sprite2D = atlasLoader.GetItemIcon(data.SpriteName);
 				this.HiddenItemIcon.MakePixelPerfect();
-				GameObject gameObject = this.HiddenItemRoot.gameObject;
-				UIButtonColor uIButtonColor = gameObject.AddComponent<UIButtonColor>();
-				uIButtonColor.tweenTarget = this.HiddenItemFrame.gameObject;
-				uIButtonColor.defaultColor = Color.white;
-				UIButtonScale uIButtonScale = gameObject.AddComponent<UIButtonScale>();
-				uIButtonScale.tweenTarget = this.HiddenItemFrame.transform;
+				GameObject hiddenItemGO = this.HiddenItemRoot.gameObject;
+				UIButtonColor buttonColor = hiddenItemGO.AddComponent<UIButtonColor>();
+				buttonColor.tweenTarget = this.HiddenItemFrame.gameObject;
+				buttonColor.defaultColor = Color.white;
+				UIButtonScale buttonScale = hiddenItemGO.AddComponent<UIButtonScale>();
+				buttonScale.tweenTarget = this.HiddenItemFrame.transform;
 			}
 			else
 			{

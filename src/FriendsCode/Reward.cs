@@ -79,10 +79,10 @@ namespace Solitaire.FriendsCode
                         continue;
                     }
 
-                    var deck = DeckDB.Find(key);
-                    if (deck != null)
+                    var itemData = DeckDB.Find(key);
+                    if (itemData != null)
                     {
-                        MyDeckHelper.ObtainItem(deck);
+                        MyDeckHelper.ObtainItem(itemData);
                     }
                 }
                 catch (System.Exception e)
@@ -99,8 +99,8 @@ namespace Solitaire.FriendsCode
             if (count > 1 && count <= 5)
             {
                 var key = GetKey(count);
-                var deck = DeckDB.Find(key);
-                return new Result(key.DeckId, deck, true);
+                var itemData = DeckDB.Find(key);
+                return new Result(key.DeckId, itemData, true);
             }
 
             return default(Result?);
