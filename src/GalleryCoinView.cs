@@ -25,24 +25,24 @@ namespace Solitaire
 			{
 				this.Reset();
 			}
-			int num = (int)Wallet.Money;
-			if ((float)num == this._lastValue)
+			int money = (int)Wallet.Money;
+			if (money == this._lastValue)
 			{
 				return;
 			}
-			this._lastValue = Mathf.Lerp(this._lastValue, (float)num, 0.3f);
-			int num2 = Mathf.RoundToInt(this._lastValue);
-			if (num2 == num)
+			this._lastValue = Mathf.Lerp(this._lastValue, money, 0.3f);
+			int shownValue = Mathf.RoundToInt(this._lastValue);
+			if (shownValue == money)
 			{
-				this._lastValue = (float)num;
+				this._lastValue = money;
 			}
-			this.Label.text = num2.ToString();
+			this.Label.text = shownValue.ToString();
 		}
 
 		private void Reset()
 		{
 			this.Label.text = Wallet.Money.ToString();
-			this._lastValue = (float)((int)Wallet.Money);
+			this._lastValue = (int)Wallet.Money;
 		}
 	}
 }

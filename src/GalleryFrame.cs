@@ -46,7 +46,7 @@ namespace Solitaire
                 return cached;
             }
 
-            var loaded = cached = R.Gallery.LoadFrame(key);
+            var loaded = R.Gallery.LoadFrame(key);
             _texFulls[key] = loaded;
             return loaded;
         }
@@ -57,9 +57,9 @@ namespace Solitaire
             _showingFrame = key;
 
             var size = GalleryHelper.GetSizeForIdx(key.Idx);
-            var pedding = GalleryHelper.GetPaddingForIdx(key.Idx);
+            var padding = GalleryHelper.GetPaddingForIdx(key.Idx);
             _spawner = new GalleryPuzzleSpawner
-                (size, pedding, () => LoadPuzzles(key, size));
+                (size, padding, () => LoadPuzzles(key, size));
 
             if (MyGallery.IsCompleted(key))
             {
@@ -104,9 +104,9 @@ namespace Solitaire
         {
             var texture = LoadFull(_showingFrame);
 
-            const int pixelPerUnit = 500;
+            const int frameSize = 500;
 
-            var rect = new Rect(0, 0, pixelPerUnit, pixelPerUnit);
+            var rect = new Rect(0, 0, frameSize, frameSize);
             var pivot = new Vector2(0.5f, 0.5f);
             Full.sprite2D = Sprite.Create(texture, rect, pivot, 100);
             Full.SetGOActive(true);

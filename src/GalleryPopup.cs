@@ -162,7 +162,7 @@ public class GalleryPopup : MonoBehaviour {
     yield return new WaitForSeconds(3f);
 
     Frame.Show(_showingFrame);
-    ToogleStatus(GalleryFrameStatus.Completed, triggerAnim: false);
+    ToggleStatus(GalleryFrameStatus.Completed, triggerAnim: false);
     yield return new WaitForSeconds(0.6f);
   }
 
@@ -493,15 +493,14 @@ public class GalleryPopup : MonoBehaviour {
 
   private void FillStaticContents() {
     BuyCoinPrice.text = Economy.PriceOfGalleryPuzzle.ToString();
-    string p = IAPPriceCache.GetOrDefault("frame.complete", "$0.99");
-    BuyCashPrice.text = p;
+    BuyCashPrice.text = IAPPriceCache.GetOrDefault("frame.complete", "$0.99");
   }
   
   private void FillUserContents(GalleryFrameKey key, bool callbackOnChange) {
     _showingFrame = key;
     Title.text = GalleryText.Title(key);
     Frame.Show(key);
-    ToogleStatus(MyGallery.GetStatus(key), triggerAnim: true);
+    ToggleStatus(MyGallery.GetStatus(key), triggerAnim: true);
 
     if (MyNewMarkers.GalleryFrame.Check(key)) {
       StartCoroutine(PlayUnlockAnim());
@@ -512,7 +511,7 @@ public class GalleryPopup : MonoBehaviour {
     }
   }
 
-  private void ToogleStatus(GalleryFrameStatus status, bool triggerAnim) {
+  private void ToggleStatus(GalleryFrameStatus status, bool triggerAnim) {
     bool hasUnlockTag = status == GalleryFrameStatus.Locked;
     bool onProgress = status == GalleryFrameStatus.OnProgress;
     bool completed = status == GalleryFrameStatus.Completed;

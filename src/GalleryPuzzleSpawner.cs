@@ -41,26 +41,26 @@ namespace Solitaire
             puzzle.depth = -300 + ((_size - row - 1) * _size) + col;
 
             const int FRAME_UNIT_SIZE = 500;
-            var wrappedIdxW = FRAME_UNIT_SIZE / (float) _size;
-            var pivotX = wrappedIdxW * col; 
+            var cellWidth = FRAME_UNIT_SIZE / (float) _size;
+            var pivotX = cellWidth * col; 
 
-            var wrappedIdxH = FRAME_UNIT_SIZE / (float) _size;
-            var pivotY = wrappedIdxH * row; 
+            var cellHeight = FRAME_UNIT_SIZE / (float) _size;
+            var pivotY = cellHeight * row; 
 
             var tPuzzle = puzzle.transform;
-            var edge = (-_size / 2f + 0.5f) * wrappedIdxW;
+            var edge = (-_size / 2f + 0.5f) * cellWidth;
 
             var paddingHalf = _padding / 2f;
             tPuzzle.SetLocalPosXY
                 (edge + pivotX + paddingHalf, edge + pivotY - paddingHalf + 2);
                 
-            var puzzleSize = (int)wrappedIdxW + _padding;
+            var puzzleSize = (int)cellWidth + _padding;
 
             const int ONE_PX = 2;
-            var ww = puzzleSize + ONE_PX;
+            var cellStride = puzzleSize + ONE_PX;
 
-            var x = ww * col;
-            var y = ww * row + ONE_PX;
+            var x = cellStride * col;
+            var y = cellStride * row + ONE_PX;
             var rect = new Rect(x, y, puzzleSize, puzzleSize);
 
             try
