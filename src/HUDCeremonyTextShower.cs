@@ -16,8 +16,8 @@ namespace Solitaire
 
         public static HUDCeremonyTextShower Play(string text, WinningCeremonyMessageAppearance appearance, Transform parent)
         {
-            var la = new GameObject("TextShower");
-            var shower = la.AddComponent<HUDCeremonyTextShower>();
+            var go = new GameObject("TextShower");
+            var shower = go.AddComponent<HUDCeremonyTextShower>();
             shower.transform.SetParent(parent, false);
 
             shower.SetupAndPlay(text, appearance);
@@ -39,12 +39,12 @@ namespace Solitaire
 
         private UILabel InstantiateTextLine(string text)
         {
-            UILabel go = _prefabTextLine.Instantiate();
-            go.transform.SetParent(transform, false);
-            go.text = text;
-            go.color = Color;
+            UILabel label = _prefabTextLine.Instantiate();
+            label.transform.SetParent(transform, false);
+            label.text = text;
+            label.color = Color;
 
-            return go;
+            return label;
         }
 
         private UILabel InstantiateAndPlayTextLine(string text, float endY)
