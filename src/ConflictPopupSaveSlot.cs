@@ -34,15 +34,13 @@ namespace Solitaire
 		static string MakeDisplayString(string userName, string deviceName)
 		{
 			if (string.IsNullOrEmpty(userName)) return deviceName;
-			var result = userName + "\n" + deviceName;
-			return result;
+			return userName + "\n" + deviceName;
 		}
 
 		static string MakeLastSyncTime(MetaInfo meta)
 		{
 			var date = Convert.ToDateTime(meta.LastSyncTime, System.Globalization.CultureInfo.InvariantCulture).ToLocalTime();
-			var result = date.ToString("MM/dd/yyyy\nHH:mm:ss");
-			return result;
+			return date.ToString("MM/dd/yyyy\nHH:mm:ss");
 		}
 
 		public void ShowLocal(JObject data, Action onContinue)

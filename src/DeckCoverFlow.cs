@@ -204,7 +204,7 @@ public class DeckCoverFlow : MonoBehaviour {
 		DeckCoverBig prevCover = null;
 		// +
 		foreach (DeckData deckData in DeckDB.Each()) {
-			prevCover = AddCover((DeckId)deckData, prevCover);
+			prevCover = AddCover(deckData, prevCover);
 		}
 		// 마지막에 준비중
 		AddComingSoonCover(prevCover);

@@ -107,7 +107,7 @@ public class DeckItemTable : MonoBehaviour {
 		bool showGallery = GalleryPatch.IsDone && ((DeckId)deckData).CanShowGallery();
 		GalleryItem.SetGOActive(showGallery);
 		if (showGallery) {
-			GalleryItem.SetDeckToShow((DeckId)deckData);
+			GalleryItem.SetDeckToShow(deckData);
 			if (_layout.IsInited()) {
 				_layout.Set(GalleryItem.transform, currentItemCount);
 			}

@@ -28,7 +28,7 @@ namespace Solitaire
 
         public static void Toggle(string label, PrefCacheBool pref)
         {
-            pref.Set(GUILayout.Toggle((bool) pref, label));
+            pref.Set(GUILayout.Toggle(pref, label));
         }
 
         public static void Toggle(string label, ref bool value)
