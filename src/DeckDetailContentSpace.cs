@@ -17,8 +17,8 @@ public class DeckDetailContentSpace : MonoBehaviour {
 		} else {
 
 			// With Deck : In?
-			DeckItemKey ufo = new DeckItemKey(DeckId.Space, "space_anim_solarsystem");
-			bool completed = MyDeck.HasItem(ufo);
+			DeckItemKey solarSystem = new DeckItemKey(DeckId.Space, "space_anim_solarsystem");
+			bool completed = MyDeck.HasItem(solarSystem);
 
 			if (completed) {
 				controller = R.DeckDetail.Content.InstantiateSpace_Completed();
