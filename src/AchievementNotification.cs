@@ -38,7 +38,7 @@ public class AchievementNotification : ScreenAspectHandler {
   /// parentはinteractableでなければならない
   /// </summary>
   public static AchievementNotification AddInstant(UIRect parent, AchievementItem itemToShow) {
-    UIPanel panel = NGUIHelper.NewPanel("AchievementNotificationPanel", parent.transform, 300);
+    UIPanel panel = NGUIHelper.NewPanel("AchievementNotificationPanel", parent.transform, UIConfig.InGameDepth.AchievementNotification);
     
     AchievementNotification notification = R.UI.InstantiateAchievementNotification();
     notification.transform.SetParent(panel.transform, false);

@@ -32,7 +32,7 @@ namespace Solitaire
 			popup.gameObject.AddComponent<GameTouchAutoBlock>();
 			var parent = UIRoot.cur.transform;
 			popup.transform.SetParent(parent, false);
-			popup.FindPanel().depth = 1000;
+			popup.FindPanel().depth = UIConfig.InGameDepth.ConflictPopup;
 			return popup;
 		}
 
