@@ -59,7 +59,7 @@ namespace Solitaire
                 _tableauBases[i] = new Vector2(TableauFirstX + i * _cardIntervalH, TableauBaseY);
             }
 
-            float foundBaseY = TableauBaseY + 1.44f + 0.26f;
+            float foundBaseY = TableauBaseY + _cardIntervalV + 0.26f;
             float foundBaseX = _tableauBases[isRightHand ? 0 : 3].x;
             for (int i = 0; i != _foundBases.Length; ++i)
             {
