@@ -104,7 +104,7 @@ public class DeckDetailMain : ScreenAspectHandler {
 			R.DeckDetail.Content.Exists(deckId)  &&
 			_customContents.ContainsKey(deckId) == false;
 		if (createNew) {
-			var go = R.DeckDetail.Content.Instantitate(deckId);
+			var go = R.DeckDetail.Content.Instantiate(deckId);
 			if (go != null) {
 				go.transform.SetParent(transform.parent, worldPositionStays:false);
 				_customContents[deckId] = go;

@@ -145,7 +145,7 @@ namespace Solitaire
             var appearScale = puzzle.width / k;
 
             {
-                var appear = R.Gallery.InstantiatePuzzle_Appeear().transform;
+                var appear = R.Gallery.InstantiatePuzzle_Appear().transform;
                 appear.SetParent(transform, false);
                 appear.position = tPuzzle.position;
                 appear.SetLocalScale(appearScale);

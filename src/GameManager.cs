@@ -454,7 +454,7 @@ namespace Solitaire {
 			Money before = Wallet.Money;
 			Money amount;
 
-			if(RandomBonus.TryReqeust(out amount)) {
+			if(RandomBonus.TryRequest(out amount)) {
 				GameObject card = Board[result.CardKey].gameObject;
 				Vector3 startPos = card.transform.position;
 				StartCoroutine( CoroutineRandomCoin(startPos, (int)amount) );

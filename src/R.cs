@@ -401,7 +401,7 @@ namespace Solitaire {
 
 				public static bool Exists(DeckId deckId) => deckId == DeckId.Space || deckId == DeckId.Invalid;
 
-				public static GameObject Instantitate(DeckId deckId) {
+				public static GameObject Instantiate(DeckId deckId) {
 					switch (deckId) {
 					case DeckId.Invalid:
 						return InstantiateComingSoon();
@@ -447,7 +447,7 @@ namespace Solitaire {
 				return _puzzle = Load<UI2DSprite>("UI/GalleryPuzzle");
 			}
 
-			public static GameObject InstantiatePuzzle_Appeear() => LoadAndInstantiate("UI/GalleryPuzzle_Appear");
+			public static GameObject InstantiatePuzzle_Appear() => LoadAndInstantiate("UI/GalleryPuzzle_Appear");
 			public static UI2DSprite InstantiatePuzzle_Glow() => LoadAndInstantiate<UI2DSprite>("UI/GalleryPuzzle_Glow");
 
 			private static Texture2D LoadTextureFromBytes(string texPath, int width, int height, TextureFormat format) {

@@ -142,7 +142,7 @@ namespace Solitaire
         // 보상 처리 - 쿨이 지났을 경우만 처리
         // 처리 했으면 true, 아니면 false 반환
 
-        public static bool TryReqeust(out Money diff) {
+        public static bool TryRequest(out Money diff) {
             if (CoolTimeLeft > 0f) {
                 diff = (Money)0;
                 return false;
