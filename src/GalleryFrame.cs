@@ -104,9 +104,7 @@ namespace Solitaire
         {
             var texture = LoadFull(_showingFrame);
 
-            const int frameSize = 500;
-
-            var rect = new Rect(0, 0, frameSize, frameSize);
+            var rect = new Rect(0, 0, GalleryConst.FrameWidth, GalleryConst.FrameWidth);
             var pivot = new Vector2(0.5f, 0.5f);
             Full.sprite2D = Sprite.Create(texture, rect, pivot, 100);
             Full.SetGOActive(true);

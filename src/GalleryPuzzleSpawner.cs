@@ -40,11 +40,10 @@ namespace Solitaire
             var row = idx / _size;
             puzzle.depth = -300 + ((_size - row - 1) * _size) + col;
 
-            const int FRAME_UNIT_SIZE = 500;
-            var cellWidth = FRAME_UNIT_SIZE / (float) _size;
+            var cellWidth = GalleryConst.FrameWidth / (float) _size;
             var pivotX = cellWidth * col; 
 
-            var cellHeight = FRAME_UNIT_SIZE / (float) _size;
+            var cellHeight = GalleryConst.FrameWidth / (float) _size;
             var pivotY = cellHeight * row; 
 
             var tPuzzle = puzzle.transform;
@@ -56,11 +55,10 @@ namespace Solitaire
                 
             var puzzleSize = (int)cellWidth + _padding;
 
-            const int ONE_PX = 2;
-            var cellStride = puzzleSize + ONE_PX;
+            var cellStride = puzzleSize + GalleryConst.PuzzleMargin;
 
             var x = cellStride * col;
-            var y = cellStride * row + ONE_PX;
+            var y = cellStride * row + GalleryConst.PuzzleMargin;
             var rect = new Rect(x, y, puzzleSize, puzzleSize);
 
             try
